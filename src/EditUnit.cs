@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class EditUnit : Enemy
+{   
+    public string SpriteName = "patrol1";
+}
