@@ -6,8 +6,10 @@ using System.Collections.Generic;
 
 using System;
 
-public class AdsManager : MonoBehaviour
+public class AdsManager : MonoBehaviour, DialogMgr.EventListener
 {
+    public enum RewardType { ADDITIONAL_COIN, BASKET_BOSS, FIREWORKS_HUNT, GIFT_FROM_HAPPY_BUDDA, NIANDOLL }
+
     public List<int> LastRewardAdWatchTime;
     
 	private static AdsManager s_singleton = null;
@@ -105,6 +107,12 @@ public class AdsManager : MonoBehaviour
         }
     }
 
+    // ads_reward1..5
+    public void handleEvent(string eventName, object param)
+    {
+        onReward(eventName[eventName.Length - 1] - '0');
+    }
+
     public void onReward(int purpose)
     {
         WWWForm frm = new WWWForm();
@@ -148,6 +156,8 @@ public class AdsManager : MonoBehaviour
 
 	private IEnumerator Start()
 	{
+		for (int i = 1; i <= 5; i++)
+			DialogMgr.getInstance().addListener("ads_reward" + i, this);
 		if ( Advertisement.isSupported )
 		{
 			Advertisement.Initialize("UNITY_ADS_GAME_ID", false);

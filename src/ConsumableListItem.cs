@@ -48,7 +48,7 @@ public class ConsumableListItem : MonoBehaviour
     public void onClick()
     {
         //no death not active
-        if (GameDataCenter.getInstance().PlayerCurrentHP == 0)
+        if (GameDataCenter.getInstance().PlayerCurrentHP <= 0)
             return;
 
         if (m_id == ItemIds.Slowdown)

@@ -118,6 +118,17 @@ public class ConsumableListPanel : MonoBehaviour, DialogMgr.EventListener {
         DialogMgr.getInstance().addListener("consumable_item_panel_change_mode", this);
     }
 
+    void OnDestroy()
+    {
+        DialogMgr dm = DialogMgr.getInstance();
+        if (dm == null) return;
+        dm.removeListener("consumable_item_add_one_item", this);
+        dm.removeListener("consumable_item_remove_one_item", this);
+        dm.removeListener("consumable_item_add_items", this);
+        dm.removeListener("consumable_item_remove_items", this);
+        dm.removeListener("consumable_item_panel_change_mode", this);
+    }
+
     public void addItem(int itemId)
     {
         // Reposition and ResetPosition run after the add so the grid layout and scroll offset

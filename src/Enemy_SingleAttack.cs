@@ -109,6 +109,12 @@ public class Enemy_SingleAttack : Enemy
 		
 		switch (m_state)
 		{
+		case State.GET_TO_RALLY_POINT:
+			transform.position = getNextPos ();
+			if (transform.position.y < rallyPos.y) {
+				initPreShootState ();
+			}
+			break;
 		case State.PRE_SHOOT:
 			m_shootTimer -= Time.deltaTime;
 			if (m_shootTimer <= 0) {

@@ -57,7 +57,7 @@ public class Global : MonoBehaviour, DialogMgr.EventListener {
 		}
 	}
 
-	public System.Action DelegateAfterCloseAlert { get { return m_delegateAfterCloseAlert; } set { m_delegateAfterCloseAlert = null; } }
+	public System.Action DelegateAfterCloseAlert { get { return m_delegateAfterCloseAlert; } set { m_delegateAfterCloseAlert = value; } }
 	public bool OpenAccountBindingOnStart { get; set; }
 
 	public int LastSceneBeforeComingToPlayerSel { get; set; }
@@ -417,6 +417,17 @@ public class Global : MonoBehaviour, DialogMgr.EventListener {
 	}
 	void testBuyDiamondsFailed(string error) {
 		alert(error);
+	}
+	// A payment tier button (tier 0..5): the store of the platform the game runs on
+	public void onClickBuyDiamonds(int tier) {
+		if (Application.platform != RuntimePlatform.IPhonePlayer) {
+			if (!GooglePlay.IsPurchasing)
+				GooglePlay.PurchaseProduct(tier);
+		} else if (!AppStore.IsPurchasing) {
+			AppStore.IsPurchasing = true;
+			ResidentPrefabs.getInstance().HUD_PAYMENT_MASK.SetActive(true);
+			AppStore.BuyProduct(AppStore.PRODUCT_ID[tier], AppStore.CALLBACK_OBJ_NAME, AppStore.CALLBACK_FUNC_NAME, tier.ToString());
+		}
 	}
 	public void testBuyDiamonds(int tier) {
 		WWWForm form = new WWWForm();

@@ -21,6 +21,23 @@ public class GooglePlay : MonoBehaviour
     public static int LastTier;
     private static bool HasPurchased = false;
 
+    static GooglePlay()
+    {
+        GoogleIABManager.billingSupportedEvent += OnBillingSupported;
+        GoogleIABManager.billingNotSupportedEvent += OnBillingNotSupported;
+        GoogleIABManager.queryInventorySucceededEvent += OnQueryInventorySucceeded;
+        GoogleIABManager.queryInventoryFailedEvent += OnQueryInventoryFailed;
+        GoogleIABManager.purchaseCompleteAwaitingVerificationEvent += OnPurchaseCompleteAwaitingVerification;
+        GoogleIABManager.purchaseSucceededEvent += OnPurchaseSucceeded;
+        GoogleIABManager.purchaseFailedEvent += OnPurchaseFailed;
+        GoogleIABManager.purchaseCancelledEvent += OnPurchaseCancelled;
+        GoogleIABManager.consumeSucceededEvent += OnConsumeSucceeded;
+        GoogleIABManager.consumeFailedEvent += OnConsumeFailed;
+        GoogleIABManager.refundedEvent += OnRefunded;
+        GoogleIABManager.transactionRestoredEvent += OnTransactionRestored;
+        GoogleIABManager.transactionRestoreFailedEvent += OnTransactionRestoreFailed;
+    }
+
     void Start()
     {
         GoogleIAB.init(PUBLIC_KEY);

@@ -418,7 +418,7 @@ public class PopupDialog_GearFuse : PopupDialog {
                 
                 SpecialInstance inst = pair.Value;
                 int lv = (int)inst.m_data["lv"];
-                int fl = inst.m_data.Contains("fl")? (int)inst.m_data["fl"] : 0;
+                int fl = ((IDictionary)inst.m_data).Contains("fl")? (int)inst.m_data["fl"] : 0;
                 // For example, f_a_f 5, qa 3, lv 10 and fl 2 give 5×3×10 + 2×10 = 170.
                 int additionValue = (int)GameDataCenter.D["f_a_f"] *
                             (int)inst.m_data["qa"] *

@@ -61,7 +61,7 @@ public class TutorialMgr : MonoBehaviour, DialogMgr.EventListener
 
     bool m_enabled = false;
     JsonData m_completeState;
-    List<TutorialSuite> m_suites;
+    List<TutorialSuite> m_suites = new List<TutorialSuite>();
     /// <summary>
     /// Index into m_suites, not a chapter number; -1 means no suite is running.
     /// </summary>

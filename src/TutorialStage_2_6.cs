@@ -1,10 +1,7 @@
 using UnityEngine;
 using System;
-using com.tinylabproductions.TLPLib.Web;
 using Holoville.HOTween;
 using Random = UnityEngine.Random;
-using GooglePlayGames.OurUtils;
-using com.tinylabproductions.TLPLib.Android;
 
 /// <summary>
 /// Highlights the attributes back button and, while active, shows the character-selection mask; the

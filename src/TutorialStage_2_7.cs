@@ -1,10 +1,7 @@
 using UnityEngine;
 using System;
-using com.tinylabproductions.TLPLib.Web;
 using Holoville.HOTween;
 using Random = UnityEngine.Random;
-using GooglePlayGames.OurUtils;
-using com.tinylabproductions.TLPLib.Android;
 
 /// <summary>
 /// Runs on the GEAR screen and waits for the go-to-shop button press.

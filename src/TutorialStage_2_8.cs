@@ -1,10 +1,7 @@
 using UnityEngine;
 using System;
-using com.tinylabproductions.TLPLib.Web;
 using Holoville.HOTween;
 using Random = UnityEngine.Random;
-using GooglePlayGames.OurUtils;
-using com.tinylabproductions.TLPLib.Android;
 
 /// <summary>
 /// On the SHOP screen, highlights the start-game button and waits for "tut_start_game_clicked".
