@@ -1,0 +1,328 @@
+using System.Collections.Generic;
+using System.Linq;
+using LitJson;
+using UnityEngine;
+using Xunit;
+
+// Level selection, energy, check-in, ads, and play (challenge and stage), driven as the host does.
+public class PlayTests
+{
+	// Signed in as a player who has finished the tutorial (every chapter done), at the level selection.
+	static Game LevelSelection()
+	{
+		var g = new Game();
+		TutorialMgr.getInstance().init(JsonMapper.ToObject("{\"t0\":1,\"t1\":1,\"t2\":1,\"t3\":1,\"t4\":1,\"t5\":1,\"t6\":1}"));
+		g.Run("send SceneEngine_MainMenu onQuickStart", "frames 60");
+		return g;
+	}
+
+	static Game Challenge()
+	{
+		var g = LevelSelection();
+		g.Run("send SceneEngine_LevelSelection gotoScene 9", "frames 40", "send SceneEngine_ChallengeSelection onClickStart", "frames 100");
+		return g;
+	}
+
+	static SceneEngine_Play Play { get { return SceneEngine_Play.getInstance(); } }
+	static GameDataCenter Data { get { return GameDataCenter.getInstance(); } }
+	static ResidentPrefabs Hud { get { return ResidentPrefabs.getInstance(); } }
+	static T[] All<T>() where T : Object { return Object.FindObjectsOfType<T>(); }
+
+	// Runs frames one at a time, calling look after each; stops when look returns true.
+	static bool Until(Game g, int frames, System.Func<bool> look)
+	{
+		for (int i = 0; i < frames; i++) { g.Run("frames 1"); if (look()) return true; }
+		return false;
+	}
+
+	[Fact]
+	public void StartingALevelSpendsEnergyAndPlaysAfterTheLoadingScene()
+	{
+		using (var g = LevelSelection()) {
+			g.Run("send SceneEngine_LevelSelection gotoScene 9", "frames 40", "send SceneEngine_ChallengeSelection onClickStart", "frames 2");
+			Assert.Equal(25, Global.getInstance().EnergyManager.EnergyCount);
+			Assert.NotNull(Object.FindObjectOfType<SceneEngine_Loading>());
+			Assert.Null(SceneEngine_ChallengeSelection.getInstance());
+			Assert.StartsWith("Tip:", Hud.HUD_LOADING_TIPS.text);
+			g.Run("frames 100");
+			Assert.Null(Object.FindObjectOfType<SceneEngine_Loading>());
+			Assert.True(Play is SceneEngine_Challenge && Play.isPlayStarted());
+			Assert.Empty(Engine.Errors);
+		}
+	}
+
+	[Fact]
+	public void WithTooLittleEnergyStartOpensTheEnergyStoreInsteadOfPlaying()
+	{
+		using (var g = LevelSelection()) {
+			g.Run("send SceneEngine_LevelSelection gotoScene 9", "frames 40");
+			for (int i = 0; i < 6; i++)	// 30 energy, 5 a level; leaving play for the selection each time
+				g.Run("send SceneEngine_ChallengeSelection onClickStart", "frames 90", "send SceneEngine_Challenge gotoScene 9", "frames 40");
+			Assert.Equal(0, Global.getInstance().EnergyManager.EnergyCount);
+			g.Run("send SceneEngine_ChallengeSelection onClickStart", "frames 5");
+			Assert.True(Hud.HUD_ENERGY_PURCHASE.activeSelf);
+			Assert.NotNull(SceneEngine_ChallengeSelection.getInstance());
+			Assert.Null(Object.FindObjectOfType<SceneEngine_Loading>());
+			Assert.Empty(Engine.Errors);	// no stale listener of an earlier play scene's panel
+		}
+	}
+
+	[Fact]
+	public void BuyingEnergyAsksFirstAndWithTooFewDiamondsOpensThePayment()
+	{
+		using (var g = LevelSelection()) {
+			g.Run("send SceneEngine_LevelSelection onClickEnergyStore", "send SceneEngine_LevelSelection onBuyEnergy 2", "frames 1");
+			Assert.True(Hud.HUD_CONFIRM_DIALOG.activeSelf);
+			Assert.Equal("25", Hud.CONFIRM_DIAMONDS.text);
+			Assert.Equal(30, Global.getInstance().EnergyManager.EnergyCount);
+			g.Run("send HUDListener onClickConfirmOK", "frames 2");
+			Assert.Equal(75, GameDataSerializer.L("Diamonds"));
+			Assert.Equal(60, Global.getInstance().EnergyManager.EnergyCount);
+			Assert.Equal("75", Hud.ENERGY_STORE_DIAMOND_NUMBER.text);
+			g.Run("send SceneEngine_LevelSelection onBuyEnergy 3", "send HUDListener onClickConfirmOK", "frames 2");
+			Assert.Equal(30, GameDataSerializer.L("Diamonds"));
+			g.Run("send SceneEngine_LevelSelection onBuyEnergy 3", "frames 1");	// 45 > 30
+			Assert.False(Hud.HUD_CONFIRM_DIALOG.activeSelf);
+			Assert.True(Hud.HUD_PAYMENT.activeSelf);
+			Assert.Equal(30, GameDataSerializer.L("Diamonds"));
+			Assert.Equal(120, Global.getInstance().EnergyManager.EnergyCount);
+		}
+	}
+
+	[Fact]
+	public void DailyCheckinPaysOnceAndTicksTheDay()
+	{
+		using (var g = LevelSelection()) {
+			g.Run("send SceneEngine_LevelSelection onClickDailyCheckin", "frames 1");
+			Assert.Equal("Check in", Hud.HUD_DAILY_CHECKIN_BUTTON_LABEL.text);
+			g.Run("send SceneEngine_LevelSelection onClickCheckin", "frames 2");
+			Assert.Equal(5200, GameDataSerializer.L("Coins"));
+			Assert.False(Data.CanCheckin);
+			Assert.True(Hud.HUD_DAILY_CHECKIN_TICK[0].activeSelf);
+			Assert.Equal("Checked in", Hud.HUD_DAILY_CHECKIN_BUTTON_LABEL.text);
+			Assert.False(Hud.HUD_DAILY_CHECKIN_BUTTON.GetComponent<BoxCollider>().enabled);
+			Assert.Contains("You got 200 coins!", g.Show());
+			g.Run("send SceneEngine_LevelSelection onClickCheckin", "frames 2");	// the server refuses a second one
+			Assert.Equal(5200, GameDataSerializer.L("Coins"));
+		}
+	}
+
+	[Fact]
+	public void AnAdRewardRowPaysAndCoolsDown()
+	{
+		using (var g = LevelSelection()) {
+			g.Run("send SceneEngine_LevelSelection onClickDailyCheckin", "send AdsManager onWatchAd2", "frames 5");
+			Assert.Equal(5300, GameDataSerializer.L("Coins"));
+			Assert.True(Hud.HUD_ADS_REWARD_BAR_COOLDOWN[1].activeSelf);
+			Assert.False(Hud.HUD_ADS_REWARD_BAR_COOLDOWN[0].activeSelf);
+			Assert.StartsWith("Ready in ", Hud.HUD_AD_REWARD_LABEL_COOLDOWN[1].text);
+			g.Run("send AdsManager onWatchAd2", "frames 5");
+			Assert.Equal(5300, GameDataSerializer.L("Coins"));
+		}
+	}
+
+	[Fact]
+	public void ChallengeSpawnsGroupsBossesAndMeteoritesThatShootAtThePlayer()
+	{
+		using (var g = Challenge()) {
+			var kinds = new HashSet<string>();
+			bool meteorites = false, bossLevel = false, shot = false;
+			Play.getCurrentPlayer().GetComponent<Player>().giveInvincibleTime(1000f);
+			Until(g, 1500, () => {
+				foreach (Enemy e in All<Enemy>()) if (!(e is EnemyGroup)) kinds.Add(e.GetType().Name);
+				meteorites |= All<Enemy_MeteoriteL_Challenge>().Length > 0;
+				shot |= All<BulletEnemy>().Any(b => !(b is Enemy_MeteoriteL_Challenge));
+				bossLevel |= Hud.PLAY_BOSS_WARNING_ROOT.activeInHierarchy && Hud.PLAY_LABEL_BOSS_LEVEL.text.StartsWith("Lv.");
+				return false;
+			});
+			Assert.Subset(kinds, new HashSet<string> { "Enemy", "Enemy_SingleAttack", "Enemy_SA_Potshoot", "Enemy_SA_Spiral", "Enemy_AirshipB" });
+			Assert.True(meteorites && shot && bossLevel);
+			Assert.True(Data.ChallengePhase > 0);
+			Assert.Empty(Engine.Errors);
+		}
+	}
+
+	[Fact]
+	public void ThePlayerKillsCollectsAndDiesIntoGameOver()
+	{
+		using (var g = Challenge()) {
+			bool drops = false, hpBar = false;
+			Assert.True(Until(g, 4000, () => {
+				drops |= All<BonusEntity>().Length > 0;
+				hpBar |= All<Enemy>().Any(e => e.SHOW_HP && e.gameObject.activeInHierarchy);
+				return Play.PlayState == SceneEngine_Play.State.GAMEOVER;
+			}));
+			Assert.True(Data.PlayerCurrentHP <= 0);
+			Assert.True(Data.Kills > 0 && Data.Score >= Data.Kills * 10 && Data.CoinsCurLevel > 0);
+			Assert.True(drops && hpBar);
+			int coins = Data.CoinsCurLevel;
+			g.Run("frames 130");
+			Assert.Equal(coins.ToString(), SceneEngine_ChallengeResult.getInstance().COINS.text);
+			Assert.Equal(5000 + coins, GameDataSerializer.L("Coins"));
+			Assert.Empty(Engine.Errors);
+		}
+	}
+
+	[Fact]
+	public void ThePlayerFollowsTheMouseDragWithinTheScreen()
+	{
+		using (var g = Challenge()) {
+			Transform p = Play.getCurrentPlayer();
+			g.Run("mouse down 0 0", "frames 1", "mouse move -5 3", "frames 20");
+			Assert.Equal(-5f, p.position.x, 1);
+			Assert.Equal(-27f, p.position.y, 1);	// the player keeps its line
+			g.Run("mouse move -40 0", "frames 20");
+			Assert.True(p.position.x >= Play.SCREEN_LEFT_TOP.position.x);
+		}
+	}
+
+	[Fact]
+	public void PlayerBShootsItsOwnBullets()
+	{
+		using (var g = LevelSelection()) {
+			g.Run("send SceneEngine_LevelSelection gotoScene 4", "frames 40", "send SceneEngine_PlayerSelection onSelectPlayer 1",
+				"send SceneEngine_PlayerSelection onClickBack", "frames 40", "send SceneEngine_LevelSelection gotoScene 9", "frames 40",
+				"send SceneEngine_ChallengeSelection onClickStart", "frames 130");
+			Assert.IsType<PlayerB>(Play.getCurrentPlayer().GetComponent<Player>());
+			Assert.Contains(All<BulletPlayer>(), b => b.name.StartsWith("PLAYER_BULLET_B"));
+			Assert.Empty(Engine.Errors);
+		}
+	}
+
+	[Fact]
+	public void APlayerBulletHitsOnceAndACriticalKillsOutright()
+	{
+		using (var g = Challenge()) {
+			var ch = SceneEngine_Challenge.getInstance();
+			bool critical = false;
+			DialogMgr.getInstance().addListener("show_critical_hit_effect", new Listener(() => critical = true));
+			ch.HitSandbox.Rate = 0f;
+			Assert.True(Until(g, 600, () => All<Enemy>().Any(e => !(e is EnemyGroup) && e.getCurHP() < e.MAX_HP)));
+			Enemy hit = All<Enemy>().First(e => !(e is EnemyGroup) && e.getCurHP() < e.MAX_HP);
+			Assert.Equal(hit.MAX_HP - 10f, hit.getCurHP());
+			Assert.False(critical);
+			ch.HitSandbox.Rate = 1f;
+			int kills = Data.Kills;
+			Assert.True(Until(g, 600, () => critical));
+			Assert.True(Until(g, 2, () => Data.Kills > kills));
+		}
+	}
+
+	class Listener : DialogMgr.EventListener
+	{
+		readonly System.Action m_a;
+		public Listener(System.Action a) { m_a = a; }
+		public void handleEvent(string eventName, object param) { m_a(); }
+	}
+
+	[Fact]
+	public void AStageWarnsOfItsBossAndClearsWhenTheBossIsGone()
+	{
+		using (var g = LevelSelection()) {
+			g.Run("send SceneEngine_LevelSelection gotoScene 3", "frames 70");
+			Play.getCurrentPlayer().GetComponent<Player>().giveInvincibleTime(1000f);
+			Assert.True(Until(g, 900, () => Hud.HUD_BOSS_WARNING.activeSelf));
+			Assert.DoesNotContain(All<Enemy>(), e => e is Enemy_AirshipB);
+			Assert.True(Until(g, 200, () => All<Enemy_AirshipB>().Length > 0));
+			Assert.False(Hud.HUD_BOSS_WARNING.activeSelf);
+			Assert.True(Until(g, 1500, () => Play.PlayState == SceneEngine_Play.State.GAMEOVER));
+			Assert.True(Data.PlayerCurrentHP > 0);
+			g.Run("frames 130");
+			Assert.NotNull(SceneEngine_ChallengeResult.getInstance());
+			Assert.Empty(Engine.Errors);
+		}
+	}
+
+	[Fact]
+	public void ATrackBasedEnemyFollowsItsPathAndIsRemovedAtItsEnd()
+	{
+		using (var g = LevelSelection()) {
+			g.Run("send SceneEngine_LevelSelection gotoScene 3");
+			Assert.True(Until(g, 100, () => Play != null && Play.isPlayStarted()));
+			Play.getCurrentPlayer().GetComponent<Player>().switchOffShooting();
+			Enemy_TrackBased e = null;
+			Assert.True(Until(g, 200, () => (e = All<Enemy_TrackBased>().FirstOrDefault()) != null));
+			float maxX = float.MinValue;
+			Assert.True(Until(g, 200, () => { maxX = Mathf.Max(maxX, e.transform.position.x); return !e.gameObject.activeSelf; }));
+			Assert.True(maxX > 5f);	// through the track's right-hand point (8, 5)
+			Assert.True(e.transform.position.y < -30f);	// at the track's end
+		}
+	}
+
+	[Fact]
+	public void TheConsumablesPanelListsItemsInShopAndPlayAndAnItemStartsItsTimedEffect()
+	{
+		using (var g = LevelSelection()) {
+			g.Run("send SceneEngine_LevelSelection gotoScene 9", "frames 40");
+			Transform shop = GameObject.Find("/SceneEngine_ChallengeSelection").transform.Find("CONSUMABLE_LIST");
+			Assert.Equal(Vector3.zero, shop.localPosition);
+			Assert.Equal(3, shop.Find("GRID").childCount);
+			Assert.True(shop.Find("LABEL_COUNT").gameObject.activeSelf);
+			g.Run("send SceneEngine_ChallengeSelection onClickStart", "frames 100");
+			Play.getCurrentPlayer().GetComponent<Player>().switchOffShooting();	// no kills, no rush picked up
+			Transform panel = Play.CONSUMABLE_LIST.transform, grid = panel.Find("GRID");
+			Assert.Equal(new Vector3(43, -103, 0), panel.localPosition);
+			Assert.False(panel.Find("LABEL_COUNT").gameObject.activeSelf);
+			Assert.Equal(3, grid.childCount);
+			g.Run("send " + GameHost.Commands.pathOf(grid.GetChild(0)) + " onClick", "frames 2");
+			Assert.Equal(2, grid.childCount);
+			Assert.Equal(2, GameDataSerializer.L("SlowdownItems"));
+			Assert.Equal(0.5f, Play.RushFactor);
+			g.Run("frames 290");
+			Assert.Equal(0.5f, Play.RushFactor);
+			g.Run("frames 20");
+			Assert.Equal(1f, Play.RushFactor);
+		}
+	}
+
+	[Fact]
+	public void PickedUpEffectsRunOutAfterTheirTime()
+	{
+		using (var g = Challenge()) {
+			Play.getCurrentPlayer().GetComponent<Player>().switchOffShooting();	// no kills, so no power-up is picked up meanwhile
+			Play.startEffect(SceneEngine_Play.EFFECT_DOUBLE_COINS);
+			Play.startEffect(SceneEngine_Play.EFFECT_DOUBLE_SCORE);
+			g.Run("frames 150");
+			Assert.Equal(5f, Play.DoubleCoinsEffectTime, 1);
+			g.Run("frames 160");
+			Assert.Equal(0f, Play.DoubleCoinsEffectTime);
+			Assert.Equal(0f, Play.DoubleScoreEffectTime);
+		}
+	}
+
+	[Fact]
+	public void TheBackgroundTextureFireworksAndMessageBarMove()
+	{
+		using (var g = Challenge()) {
+			Transform bar = GameObject.Find("/SceneEngine_Challenge").transform.Find("MESSAGE_BAR");
+			UITexture tex = Object.FindObjectOfType<ScrollingBG>().GetComponent<UITexture>();
+			float d = BackgroundCtrl.getInstance().getMovingDistance(), x = bar.localPosition.x, v = tex.uvRect.y;
+			bool fired = Until(g, 100, () => Object.FindObjectOfType<Fireworks>().GetComponent<ParticleSystem>().isPlaying);
+			Assert.True(fired);
+			Assert.True(BackgroundCtrl.getInstance().getMovingDistance() > d);
+			Assert.True(bar.localPosition.x < x);
+			Assert.NotEqual(v, tex.uvRect.y);
+		}
+	}
+
+	[Fact]
+	public void BulletsAndExplosionsGoBackToTheirPoolsAndAreReused()
+	{
+		using (var g = Challenge()) {
+			Play.getCurrentPlayer().GetComponent<Player>().giveInvincibleTime(1000f);
+			var seen = new HashSet<Object>();
+			var last = new HashSet<Object>();
+			int shown = 0;	// appearances of enemy bullets, player bullets and explosions
+			Until(g, 1200, () => {
+				var now = new HashSet<Object>(All<BulletEnemy>().Where(b => !(b is Enemy_MeteoriteL_Challenge)).Cast<Object>()
+					.Concat(All<BulletPlayer>()).Concat(All<Explode>()));
+				shown += now.Count(x => !last.Contains(x));
+				seen.UnionWith(now);
+				last = now;
+				return false;
+			});
+			Assert.True(All<Explode>().Length < 3);	// explosions end and go back
+			Assert.True(shown > seen.Count * 3 / 2, shown + " shown from " + seen.Count);
+		}
+	}
+}
