@@ -8,7 +8,7 @@ namespace Prime31
 {
 	public class GooglePurchase
 	{
-		public enum GooglePurchaseState { Purchased, Canceled, Refunded }
+		public enum GooglePurchaseState { Purchased }
 
 		public string productId;
 		public GooglePurchaseState purchaseState;
@@ -69,8 +69,6 @@ namespace Prime31
 
 	public static class GoogleIAB
 	{
-		static bool s_autoVerifySignatures;
-
 		public static void init(string publicKey)
 		{
 			GoogleIABManager.start();
@@ -79,7 +77,6 @@ namespace Prime31
 
 		public static void setAutoVerifySignatures(bool shouldVerify)
 		{
-			s_autoVerifySignatures = shouldVerify;
 		}
 
 		public static void queryInventory(string[] skus)

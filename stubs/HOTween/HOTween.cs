@@ -8,7 +8,7 @@ using Holoville.HOTween.Plugins;
 namespace Holoville.HOTween
 {
 	public enum EaseType { EaseOutQuad, EaseOutBack }
-	public enum PathType { Linear, Curved }
+	public enum PathType { Curved }
 
 	public class TweenParms
 	{
@@ -18,8 +18,7 @@ namespace Holoville.HOTween
 		internal bool m_speedBased;
 		internal Action m_onStep;
 
-		public TweenParms Prop(string name, object value) { return Prop(name, value, false); }
-		public TweenParms Prop(string name, object value, bool relative) { m_props.Add(new object[] { name, value, relative }); return this; }
+		public TweenParms Prop(string name, object value) { m_props.Add(new object[] { name, value }); return this; }
 		public TweenParms Ease(EaseType ease) { m_ease = ease; return this; }
 		public TweenParms Loops(int loops) { m_loops = loops; return this; }
 		public TweenParms SpeedBased() { m_speedBased = true; return this; }
@@ -52,7 +51,7 @@ namespace Holoville.HOTween
 				pr.from = get(pr);
 				pr.path = d[1] as PlugVector3Path;
 				if (pr.path != null) pr.path.build((Vector3)pr.from);
-				else if (pr.type == d[1].GetType() && (d[1] is float || d[1] is Vector3 || d[1] is Color)) pr.to = (bool)d[2] ? add(pr.from, d[1]) : d[1];
+				else if (pr.type == d[1].GetType() && (d[1] is float || d[1] is Vector3)) pr.to = d[1];
 				else continue;
 				m_props.Add(pr);
 				longest = Mathf.Max(longest, pr.path != null ? pr.path.m_length : distance(pr.from, pr.to));
@@ -63,28 +62,14 @@ namespace Holoville.HOTween
 		object get(Prop p) { return p.m is FieldInfo ? ((FieldInfo)p.m).GetValue(m_target) : ((PropertyInfo)p.m).GetValue(m_target); }
 		void set(Prop p, object v) { if (p.m is FieldInfo) ((FieldInfo)p.m).SetValue(m_target, v); else ((PropertyInfo)p.m).SetValue(m_target, v); }
 
-		static object add(object a, object b)
-		{
-			if (a is float) return (float)a + (float)b;
-			if (a is Vector3) return (Vector3)a + (Vector3)b;
-			Color x = (Color)a, y = (Color)b;
-			return new Color(x.r + y.r, x.g + y.g, x.b + y.b, x.a + y.a);
-		}
-
 		static float distance(object a, object b)
 		{
-			if (a is float) return Mathf.Abs((float)b - (float)a);
-			if (a is Vector3) return ((Vector3)b - (Vector3)a).magnitude;
-			Color x = (Color)a, y = (Color)b;
-			return new Vector4(y.r - x.r, y.g - x.g, y.b - x.b, y.a - x.a).magnitude;
+			return a is float ? Mathf.Abs((float)b - (float)a) : ((Vector3)b - (Vector3)a).magnitude;
 		}
 
 		static object lerp(object a, object b, float t)
 		{
-			if (a is float) return (float)a + ((float)b - (float)a) * t;
-			if (a is Vector3) return (Vector3)a + ((Vector3)b - (Vector3)a) * t;
-			Color x = (Color)a, y = (Color)b;
-			return new Color(x.r + (y.r - x.r) * t, x.g + (y.g - x.g) * t, x.b + (y.b - x.b) * t, x.a + (y.a - x.a) * t);
+			return a is float ? (float)a + ((float)b - (float)a) * t : (object)((Vector3)a + ((Vector3)b - (Vector3)a) * t);
 		}
 
 		float ease(float t)
@@ -162,17 +147,16 @@ namespace Holoville.HOTween
 
 namespace Holoville.HOTween.Plugins
 {
-	// A path through waypoints from the current value, Catmull-Rom when Curved; walked at even speed.
+	// A Catmull-Rom path through waypoints from the current value, walked at even speed.
 	public class PlugVector3Path
 	{
 		Vector3[] m_points;
-		PathType m_type;
 		internal bool m_orient, m_2d;
 		internal float m_length;
 		List<Vector3> m_poly = new List<Vector3>();
 		List<float> m_dist = new List<float>();
 
-		public PlugVector3Path(Vector3[] points, PathType type) { m_points = points; m_type = type; }
+		public PlugVector3Path(Vector3[] points, PathType type) { m_points = points; }
 		public PlugVector3Path OrientToPath() { m_orient = true; return this; }
 		public PlugVector3Path Is2D(bool is2D) { m_2d = is2D; return this; }
 
@@ -182,14 +166,12 @@ namespace Holoville.HOTween.Plugins
 			if (p.Count == 0 || (p[0] - start).sqrMagnitude > 1e-6f) p.Insert(0, start);
 			m_poly.Clear(); m_dist.Clear();
 			m_poly.Add(p[0]); m_dist.Add(0f);
-			int steps = m_type == PathType.Curved ? 16 : 1;
+			const int steps = 16;
 			for (int i = 0; i + 1 < p.Count; ++i) {
 				Vector3 a = p[Mathf.Max(i - 1, 0)], b = p[i], c = p[i + 1], d = p[Mathf.Min(i + 2, p.Count - 1)];
 				for (int s = 1; s <= steps; ++s) {
 					float t = (float)s / steps, t2 = t * t, t3 = t2 * t;
-					Vector3 q = m_type == PathType.Curved
-						? 0.5f * (2f * b + (c - a) * t + (2f * a - 5f * b + 4f * c - d) * t2 + (3f * b - a - 3f * c + d) * t3)
-						: c;
+					Vector3 q = 0.5f * (2f * b + (c - a) * t + (2f * a - 5f * b + 4f * c - d) * t2 + (3f * b - a - 3f * c + d) * t3);
 					m_dist.Add(m_dist[m_dist.Count - 1] + (q - m_poly[m_poly.Count - 1]).magnitude);
 					m_poly.Add(q);
 				}

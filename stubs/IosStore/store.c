@@ -5,12 +5,8 @@ static send_message_fn UnitySendMessage;
 
 void SetSendMessage(send_message_fn fn) { UnitySendMessage = fn; }
 
-int CanPurchase(void) { return 0; }
-
 void BuySomething(const char *pid, const char *obj, const char *fun, const char *val)
 {
 	if (UnitySendMessage)
 		UnitySendMessage(obj, "GoOnFail", "");
 }
-
-void RestoreBuy(void) {}

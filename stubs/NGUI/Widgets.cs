@@ -1,4 +1,4 @@
-// Stands in for NGUI (Tasharen Entertainment): widgets, panel, grid, scroll view, button, toggle, input, NGUITools, RealTime.
+// Stands in for NGUI (Tasharen Entertainment): widgets, layout, NGUITools, RealTime.
 using UnityEngine;
 
 public class UIRect : MonoBehaviour
@@ -106,24 +106,15 @@ public class UIDragScrollView : MonoBehaviour
 
 public class UIGrid : MonoBehaviour
 {
-	public enum Arrangement { Horizontal, Vertical }
-	public Arrangement arrangement = Arrangement.Vertical;
-	public int maxPerLine;
-	public float cellWidth = 200f;
 	public float cellHeight = 200f;
 
-	// Lays the active children out in cells, in child order, from the grid's origin.
+	// Lays the active children out in one column, in child order, from the grid's origin.
 	public void Reposition()
 	{
-		int x = 0, y = 0;
+		int y = 0;
 		for (int i = 0; i < transform.childCount; ++i) {
 			Transform t = transform.GetChild(i);
-			if (!t.gameObject.activeSelf) continue;
-			float z = t.localPosition.z;
-			t.localPosition = arrangement == Arrangement.Horizontal
-				? new Vector3(cellWidth * x, -cellHeight * y, z)
-				: new Vector3(cellWidth * y, -cellHeight * x, z);
-			if (++x >= maxPerLine && maxPerLine > 0) { x = 0; ++y; }
+			if (t.gameObject.activeSelf) t.localPosition = new Vector3(0f, -cellHeight * y++, t.localPosition.z);
 		}
 	}
 }

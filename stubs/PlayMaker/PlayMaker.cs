@@ -6,7 +6,6 @@ namespace HutongGames.PlayMaker
 {
 	public class FsmVector2
 	{
-		public string Name;
 		public Vector2 Value;
 	}
 
@@ -19,7 +18,7 @@ namespace HutongGames.PlayMaker
 		public FsmVector2 GetFsmVector2(string name)
 		{
 			FsmVector2 v;
-			if (!m_v2.TryGetValue(name, out v)) m_v2[name] = v = new FsmVector2 { Name = name };
+			if (!m_v2.TryGetValue(name, out v)) m_v2[name] = v = new FsmVector2();
 			return v;
 		}
 	}

@@ -19,9 +19,7 @@ namespace PathologicalGames
 			get {
 				SpawnPool p;
 				if (!m_pools.TryGetValue(name, out p) || p == null) {
-					p = new GameObject(name).AddComponent<SpawnPool>();
-					p.poolName = name;
-					m_pools[name] = p;
+					m_pools[name] = p = new GameObject(name).AddComponent<SpawnPool>();
 				}
 				return p;
 			}
@@ -30,7 +28,6 @@ namespace PathologicalGames
 
 	public class SpawnPool : MonoBehaviour
 	{
-		public string poolName;
 		Dictionary<Transform, List<Transform>> m_free = new Dictionary<Transform, List<Transform>>();
 		Dictionary<Transform, Transform> m_prefabOf = new Dictionary<Transform, Transform>();
 		HashSet<Transform> m_spawned = new HashSet<Transform>();

@@ -4,7 +4,6 @@ using UnityEngine;
 
 public class tk2dSpriteAnimationClip
 {
-	public string name = "";
 	public int frameCount = 8;
 	public float fps = 16f;
 }
@@ -14,14 +13,9 @@ public class tk2dBaseSprite : MonoBehaviour
 	public Color color = Color.white;
 }
 
-public class tk2dSprite : tk2dBaseSprite
-{
-}
-
 public class tk2dSpriteAnimator : MonoBehaviour
 {
 	public tk2dSpriteAnimationClip DefaultClip = new tk2dSpriteAnimationClip();
-	public bool playAutomatically = true;
 	public Action<tk2dSpriteAnimator, tk2dSpriteAnimationClip> AnimationCompleted;
 
 	tk2dSpriteAnimationClip m_clip;
@@ -31,11 +25,11 @@ public class tk2dSpriteAnimator : MonoBehaviour
 	{
 		get {
 			tk2dBaseSprite s = GetComponent<tk2dBaseSprite>();
-			return s != null ? s : gameObject.AddComponent<tk2dSprite>();
+			return s != null ? s : gameObject.AddComponent<tk2dBaseSprite>();
 		}
 	}
 
-	void OnEnable() { if (playAutomatically) Play(DefaultClip); }
+	void OnEnable() { Play(DefaultClip); }
 
 	public void Play(tk2dSpriteAnimationClip clip) { m_clip = clip; m_time = 0f; }
 

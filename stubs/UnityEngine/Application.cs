@@ -5,7 +5,7 @@ using System.IO;
 
 namespace UnityEngine
 {
-	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
+	public enum RuntimePlatform { IPhonePlayer = 8, Android = 11 }
 
 	public static class Application
 	{
@@ -24,7 +24,6 @@ namespace UnityEngine
 		internal static readonly Dictionary<string, Object> s_cache = new Dictionary<string, Object>();
 		static GameObject s_holder;
 
-		public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
 		public static Object Load(string path) { return Load(path, null); }
 		// text files beside the program come back as TextAsset; missing art answers a blank placeholder of the asked kind
 		public static Object Load(string path, Type type)
@@ -34,11 +33,11 @@ namespace UnityEngine
 			if (s_cache.TryGetValue(key, out o) && o) return o;
 			var dir = Path.Combine(AppContext.BaseDirectory, "Resources", Path.GetDirectoryName(path) ?? "");
 			var files = Directory.Exists(dir) ? Directory.GetFiles(dir, Path.GetFileName(path) + ".*") : new string[0];
-			if (files.Length > 0 && (type == null || type.IsAssignableFrom(typeof(TextAsset))))
+			if (files.Length > 0 && type == null)
 				o = new TextAsset { text = File.ReadAllText(files[0]) };
 			else
 			{
-				if (type == null || type == typeof(Object))
+				if (type == null)
 					type = path.Contains("Material") ? typeof(Material) : path.Contains("Prefab") ? typeof(GameObject) : typeof(Texture2D);
 				if (type == typeof(GameObject))
 				{
@@ -47,9 +46,7 @@ namespace UnityEngine
 					g.transform.SetParentRaw(s_holder.transform);
 					o = g;
 				}
-				else if (typeof(Texture).IsAssignableFrom(type)) o = new Texture2D();
-				else if (type == typeof(TextAsset) || typeof(Component).IsAssignableFrom(type)) return null;
-				else o = (Object)Activator.CreateInstance(type, true);
+				else o = (Object)Activator.CreateInstance(type);
 			}
 			o.name = Path.GetFileName(path);
 			return s_cache[key] = o;

@@ -1,4 +1,4 @@
-// Stands in for the Unity engine (frame loop, lifecycle, Instantiate/Destroy, messages, Time, Input, Debug); Engine is the host's API.
+// Stands in for the Unity engine (frame loop, lifecycle, messages, Time, Input, Debug); Engine is the host's API.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -226,17 +226,16 @@ namespace UnityEngine
 		}
 
 		// Instantiate: copies the hierarchy, then the serialized fields with references inside it re-pointed
-		internal static Object Clone(Object o, bool world, Vector3 pos, Quaternion rot)
+		internal static Object Clone(Object o, Vector3 pos, Quaternion rot)
 		{
 			if ((object)o == null || o.m_dead) throw new ArgumentException("The Object you want to instantiate is null.");
-			if (!(o is GameObject) && !(o is Component)) { var d = o.Dup(); d.name = o.name + "(Clone)"; return d; }
 			var src = o as GameObject ?? ((Component)o).gameObject;
 			var map = new Dictionary<Object, Object>();
 			var g = Build(src, map);
-			foreach (var kv in map) if (kv.Key is Component) CopyFields(kv.Key, kv.Value, map, 0);
+			foreach (var kv in map) if (kv.Key is Component) CopyFields(kv.Key, kv.Value, map);
 			foreach (var kv in map) if (kv.Key is GameObject s) ((GameObject)kv.Value).m_active = s.m_active;
 			g.name = src.name + "(Clone)";
-			if (world) { g.transform.position = pos; g.transform.rotation = rot; }
+			g.transform.position = pos; g.transform.rotation = rot;
 			if (g.activeInHierarchy) Activate(g);
 			return map[o];
 		}
@@ -260,40 +259,33 @@ namespace UnityEngine
 			l = new List<FieldInfo>();
 			for (var b = t; b != null && b != typeof(Object) && b != typeof(object); b = b.BaseType)
 				foreach (var f in b.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-					if (!f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField), false))) l.Add(f);
+					if (!f.IsInitOnly && (f.IsPublic || f.IsDefined(typeof(SerializeField), false))) l.Add(f);
 			return s_fields[t] = l;
 		}
-		static void CopyFields(object s, object d, Dictionary<Object, Object> map, int depth)
+		static void CopyFields(object s, object d, Dictionary<Object, Object> map)
 		{
 			foreach (var f in Fields(s.GetType()))
 			{
-				var v = CopyValue(f.GetValue(s), map, depth);
+				var v = CopyValue(f.GetValue(s), map);
 				if (v != Skip) f.SetValue(d, v);
 			}
 		}
-		static object CopyValue(object v, Dictionary<Object, Object> map, int depth)
+		static object CopyValue(object v, Dictionary<Object, Object> map)
 		{
 			if (v == null) return null;
 			if (v is Object o) { Object c; return o.m_dead ? null : map.TryGetValue(o, out c) ? c : o; }
 			var t = v.GetType();
 			if (t.IsValueType || v is string) return v;
-			if (depth > 8 || v is Delegate) return Skip;
 			if (v is Array a)
 			{
 				var r = Array.CreateInstance(t.GetElementType(), a.Length);
-				for (int i = 0; i < a.Length; i++) { var e = CopyValue(a.GetValue(i), map, depth + 1); if (e == Skip) return Skip; r.SetValue(e, i); }
+				for (int i = 0; i < a.Length; i++) { var e = CopyValue(a.GetValue(i), map); if (e == Skip) return Skip; r.SetValue(e, i); }
 				return r;
 			}
 			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
 			{
 				var r = (IList)Activator.CreateInstance(t);
-				foreach (var x in (IList)v) { var e = CopyValue(x, map, depth + 1); if (e == Skip) return Skip; r.Add(e); }
-				return r;
-			}
-			if (t.IsDefined(typeof(SerializableAttribute), false) && !(t.Namespace ?? "").StartsWith("System"))
-			{
-				var r = Activator.CreateInstance(t, true);
-				CopyFields(v, r, map, depth + 1);
+				foreach (var x in (IList)v) { var e = CopyValue(x, map); if (e == Skip) return Skip; r.Add(e); }
 				return r;
 			}
 			return Skip;
@@ -308,7 +300,7 @@ namespace UnityEngine
 				Debug.LogError("Coroutine couldn't be started because the game object '" + mb.name + "' is inactive!");
 				return null;
 			}
-			var c = new Coroutine { m_owner = mb, m_name = name, m_root = e };
+			var c = new Coroutine { m_owner = mb, m_name = name };
 			c.m_stack.Push(e);
 			s_cos.Add(c);
 			Advance(c);
@@ -349,7 +341,7 @@ namespace UnityEngine
 		public static float timeScale = 1f;
 	}
 
-	public enum KeyCode { None, Escape = 27 }
+	public enum KeyCode { Escape = 27 }
 
 	public static class Input
 	{
@@ -372,7 +364,6 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log(object m) { Console.WriteLine(m); }
-		public static void LogWarning(object m) { Console.Error.WriteLine("Warning: " + m); }
 		public static void LogError(object m) { Console.Error.WriteLine("Error: " + m); }
 	}
 }

@@ -7,7 +7,6 @@ using System.Runtime.CompilerServices;
 namespace UnityEngine
 {
 	[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
-	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 
 	public class Object
 	{
@@ -24,8 +23,7 @@ namespace UnityEngine
 		internal Object Dup() { return (Object)MemberwiseClone(); }
 
 		public static void Destroy(Object o, float t = 0f) { Engine.QueueDestroy(o, t); }
-		public static Object Instantiate(Object o) { return Engine.Clone(o, false, Vector3.zero, Quaternion.identity); }
-		public static Object Instantiate(Object o, Vector3 p, Quaternion r) { return Engine.Clone(o, true, p, r); }
+		public static Object Instantiate(Object o, Vector3 p, Quaternion r) { return Engine.Clone(o, p, r); }
 		public static T[] FindObjectsOfType<T>() where T : Object { return Engine.Live(typeof(T)).ConvertAll(o => (T)o).ToArray(); }
 		public static T FindObjectOfType<T>() where T : Object { var l = Engine.Live(typeof(T)); return l.Count > 0 ? (T)l[0] : null; }
 	}
@@ -37,7 +35,6 @@ namespace UnityEngine
 		public string tag = "Untagged";
 		public Transform transform { get; private set; }
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name)
 		{
 			this.name = name;
@@ -45,10 +42,9 @@ namespace UnityEngine
 			Attach(transform);
 			Engine.s_objects.Add(this);
 		}
-		public GameObject gameObject { get { return this; } }
 		public bool activeSelf { get { return m_active; } }
 		public bool activeInHierarchy { get { return m_active && !m_dead && ((object)transform.m_parent == null || transform.m_parent.gameObject.activeInHierarchy); } }
-		public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
+		public bool active { get { return activeInHierarchy; } }
 		public void SetActive(bool v)
 		{
 			if (m_active == v || m_dead) return;
@@ -89,17 +85,15 @@ namespace UnityEngine
 			foreach (var ch in transform.m_children.ToArray()) ch.gameObject.Collect(l, all);
 		}
 
-		public void SendMessage(string m, SendMessageOptions o) { SendMessage(m, null, o, false); }
-		public void SendMessage(string m, object v = null, SendMessageOptions o = SendMessageOptions.RequireReceiver) { SendMessage(m, v, o, true); }
-		void SendMessage(string m, object v, SendMessageOptions o, bool hasArg)
+		public void SendMessage(string m, object v)
 		{
 			bool got = false;
 			foreach (var c in m_comps.ToArray())
 			{
 				object r;
-				if (c is MonoBehaviour mb && !mb.m_dead) got |= Engine.Send(mb, m, v, hasArg, out r);
+				if (c is MonoBehaviour mb && !mb.m_dead) got |= Engine.Send(mb, m, v, true, out r);
 			}
-			if (!got && o == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + m + " has no receiver! (" + name + ")");
+			if (!got) Debug.LogError("SendMessage " + m + " has no receiver! (" + name + ")");
 		}
 
 		public static GameObject Find(string path)
@@ -122,13 +116,9 @@ namespace UnityEngine
 		public GameObject gameObject { get { return m_go; } }
 		public Transform transform { get { return m_go == null ? null : m_go.transform; } }
 		public override string name { get { return m_go.name; } set { m_go.name = value; } }
-		public string tag { get { return m_go.tag; } set { m_go.tag = value; } }
 		public T GetComponent<T>() { return m_go.GetComponent<T>(); }
-		public Component GetComponent(Type t) { return m_go.GetComponent(t); }
 		public T[] GetComponents<T>() { return m_go.GetComponents<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return m_go.GetComponentsInChildren<T>(includeInactive); }
-		public void SendMessage(string m, SendMessageOptions o) { m_go.SendMessage(m, o); }
-		public void SendMessage(string m, object v = null, SendMessageOptions o = SendMessageOptions.RequireReceiver) { m_go.SendMessage(m, v, o); }
 	}
 
 	public class Behaviour : Component
@@ -145,28 +135,24 @@ namespace UnityEngine
 	{
 		internal bool m_awoken, m_live, m_started;
 		public Coroutine StartCoroutine(IEnumerator e) { return Engine.StartCo(this, e, null); }
-		public Coroutine StartCoroutine(string method, object arg = null)
+		public Coroutine StartCoroutine(string method)
 		{
 			object r;
-			Engine.Send(this, method, arg, arg != null, out r);
+			Engine.Send(this, method, null, false, out r);
 			return Engine.StartCo(this, r as IEnumerator, method);
 		}
 		public void StopCoroutine(string method) { Engine.StopCos(this, c => c.m_name == method); }
-		public void StopCoroutine(IEnumerator e) { Engine.StopCos(this, c => c.m_root == e); }
-		public void StopAllCoroutines() { Engine.StopCos(this, null); }
 	}
 
-	public class YieldInstruction { }
-	public sealed class WaitForSeconds : YieldInstruction
+	public sealed class WaitForSeconds
 	{
 		internal float m_s;
 		public WaitForSeconds(float s) { m_s = s; }
 	}
-	public sealed class Coroutine : YieldInstruction
+	public sealed class Coroutine
 	{
 		internal MonoBehaviour m_owner;
 		internal string m_name;
-		internal IEnumerator m_root;
 		internal readonly Stack<IEnumerator> m_stack = new Stack<IEnumerator>();
 		internal bool m_done;
 		internal object m_wait;

@@ -31,14 +31,11 @@ namespace UnityEngine
 	public struct ContactPoint
 	{
 		public Vector3 point;
-		public Vector3 normal;
 	}
 
 	public class Collision
 	{
 		public Collider collider { get; internal set; }
-		public GameObject gameObject { get { return collider.gameObject; } }
-		public Transform transform { get { return collider.transform; } }
 		public ContactPoint[] contacts { get; internal set; }
 	}
 
@@ -50,7 +47,6 @@ namespace UnityEngine
 
 	public struct RaycastHit
 	{
-		public Vector3 point;
 		public Collider collider;
 		public Transform transform { get { return collider == null ? null : collider.transform; } }
 	}
@@ -98,7 +94,7 @@ namespace UnityEngine
 		}
 		static void Deliver(Collider self, Collider other, Vector3 p, string m)
 		{
-			var col = new Collision { collider = other, contacts = new[] { new ContactPoint { point = p, normal = (self.transform.position - other.transform.position).normalized } } };
+			var col = new Collision { collider = other, contacts = new[] { new ContactPoint { point = p } } };
 			object r;
 			foreach (var c in self.gameObject.m_comps.ToArray())
 				if (c is MonoBehaviour mb && !mb.m_dead && mb.gameObject.activeInHierarchy) Engine.Send(mb, m, col, true, out r);

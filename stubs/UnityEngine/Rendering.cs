@@ -1,4 +1,4 @@
-// Stands in for the Unity engine (rendering, effects and sound: Renderer, Material, Texture, Font, Camera, ParticleSystem, Animator, AudioSource).
+// Stands in for the Unity engine (rendering, camera, particles, animator, sound).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -43,7 +43,6 @@ namespace UnityEngine
 		[SerializeField] float m_until = -1f;
 		public bool isPlaying { get { return Time.time < m_until; } }
 		public void Play() { m_until = Time.time + duration; }
-		public void Stop() { m_until = -1f; }
 		public void Emit(int count) { if (count > 0) m_until = Mathf.Max(m_until, Time.time + duration); }
 		public bool IsAlive(bool withChildren = true)
 		{
@@ -59,13 +58,8 @@ namespace UnityEngine
 		public void SetInteger(string name, int v) { m_ints[name] = v; }
 	}
 
-	public class AudioClip : Object
-	{
-		public float length;
-	}
 	public class AudioSource : Behaviour
 	{
-		public AudioClip clip;
 		public bool loop;
 		public bool isPlaying { get; private set; }
 		public void Play() { isPlaying = true; }

@@ -25,10 +25,9 @@ namespace UnityEngine
 			get { return (object)m_parent == null ? m_rot : m_parent.rotation * m_rot; }
 			set { m_rot = (object)m_parent == null ? value : Quaternion.Inverse(m_parent.rotation) * value; }
 		}
-		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
 		public Vector3 lossyScale { get { return (object)m_parent == null ? m_scale : Vector3.Scale(m_parent.lossyScale, m_scale); } }
-		public Vector3 up { get { return rotation * Vector3.up; } set { rotation = Quaternion.FromToRotation(Vector3.up, value); } }
-		public Vector3 right { get { return rotation * Vector3.right; } set { rotation = Quaternion.FromToRotation(Vector3.right, value); } }
+		public Vector3 up { get { return rotation * Vector3.up; } }
+		public Vector3 right { get { return rotation * Vector3.right; } }
 		public Vector3 forward { get { return rotation * Vector3.forward; } }
 
 		public Vector3 TransformPoint(Vector3 p)
@@ -44,7 +43,7 @@ namespace UnityEngine
 		static float Div(float a, float b) { return b == 0f ? 0f : a / b; }
 		static Vector3 Div(Vector3 a, Vector3 b) { return new Vector3(Div(a.x, b.x), Div(a.y, b.y), Div(a.z, b.z)); }
 
-		public Transform parent { get { return m_parent; } set { SetParent(value, true); } }
+		public Transform parent { get { return m_parent; } set { SetParent(value); } }
 		public Transform root { get { return (object)m_parent == null ? this : m_parent.root; } }
 		public int childCount { get { return m_children.Count; } }
 		public Transform GetChild(int i) { return m_children[i]; }
@@ -62,17 +61,14 @@ namespace UnityEngine
 			}
 			return t;
 		}
-		public void SetParent(Transform p, bool worldPositionStays = true)
+		void SetParent(Transform p)
 		{
 			if ((object)p == m_parent) return;
 			var wp = position; var wr = rotation; var ws = lossyScale;
 			bool was = gameObject.activeInHierarchy;
 			SetParentRaw(p);
-			if (worldPositionStays)
-			{
-				position = wp; rotation = wr;
-				m_scale = (object)p == null ? ws : Div(ws, p.lossyScale);
-			}
+			position = wp; rotation = wr;
+			m_scale = (object)p == null ? ws : Div(ws, p.lossyScale);
 			Engine.Changed(gameObject, was);
 		}
 		internal void SetParentRaw(Transform p)

@@ -1,4 +1,4 @@
-// Stands in for the Unity engine (namespace UnityEngine.UI, imported by EnemyGroup and EnemyGroup2 with nothing used from it).
+// Stands in for the Unity engine (namespace UnityEngine.UI: imported, nothing used).
 namespace UnityEngine.UI
 {
 	internal static class Unused { }

@@ -18,15 +18,13 @@ namespace UnityEngine
 		static readonly HttpClient s_http = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
 		public string text { get; private set; }
 		public string error { get; private set; }
-		public bool isDone { get { return true; } }
 
 		public WWW(string url, WWWForm form)
 		{
 			text = "";
 			try
 			{
-				var req = new HttpRequestMessage(form == null ? HttpMethod.Get : HttpMethod.Post, url);
-				if (form != null) req.Content = new FormUrlEncodedContent(form.m_fields);
+				var req = new HttpRequestMessage(HttpMethod.Post, url) { Content = new FormUrlEncodedContent(form.m_fields) };
 				using (var res = s_http.Send(req))
 				{
 					using (var r = new System.IO.StreamReader(res.Content.ReadAsStream())) text = r.ReadToEnd();
