@@ -57,7 +57,6 @@ public class AudioPlayer : MonoBehaviour
 			return;
 		stopBGM();
 		m_bgm = BGMS[index];
-		m_bgm.loop = true;
 		m_bgm.Play();
 	}
 

@@ -9,7 +9,6 @@ public class GemRowListItem : MonoBehaviour
 	public List<GameObject> CELLS;
 	public List<UISprite> FRAMES;
 	public List<UITexture> ICONS;
-	public UIPanel TUTORIAL_PANEL_GEM;
 
 	private SpecialInstance[] m_gems = new SpecialInstance[4];
 	private List<string> m_keys = new List<string>();
@@ -22,9 +21,6 @@ public class GemRowListItem : MonoBehaviour
 			if (m_gems[i] != null) {
 				PopupDialog_SpecialOP.setupSpecial(m_keys, (int)m_gems[i].m_data["gid"], null, FRAMES[i], ICONS[i]);
 			}
-		}
-		if (row == 0 && TutorialMgr.getInstance().isActive()) {
-			TutorialMgr.getInstance().PANEL_BUTTON_GEM = TUTORIAL_PANEL_GEM;
 		}
 	}
 

@@ -11,7 +11,6 @@ public class GemSelListItem : MonoBehaviour
 	public UITexture ICON;
 	public UILabel DESC;
 	public UILabel COUNT;
-	public UIPanel TUTORIAL_PANEL;
 
 	private PopupDialog_GemCompositeList.GemData m_gems;
 	private List<string> m_keys = new List<string>();
@@ -25,13 +24,7 @@ public class GemSelListItem : MonoBehaviour
 		}
 	}
 
-	public bool IAmTheFirst {
-		set {
-			if (value && TutorialMgr.getInstance().isActive()) {
-				TutorialMgr.getInstance().PANEL_BUTTON_GEM_TO_COMP = TUTORIAL_PANEL;
-			}
-		}
-	}
+	public bool IAmTheFirst { set { } }
 
 	public void onClick()
 	{

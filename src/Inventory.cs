@@ -100,7 +100,7 @@ public class Inventory
 	/// <summary>
 	/// A dropped item (IndexInGeneratedList) was picked up: it goes into the bag, once.
 	/// </summary>
-	public SpecialInstance pickUpGenerated(int index)
+	public void pickUpGenerated(int index)
 	{
 		SpecialInstance inst = m_generated[index];
 		if (!m_picked[index]) {
@@ -110,7 +110,6 @@ public class Inventory
 				TutorialCastGear = false;
 			}
 		}
-		return inst;
 	}
 
 	public int MonsterSpecialDrop {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using System.Collections.Generic;
 
 /// <summary>
 /// Drills one more gem hole into a gear (api_gear_drill: S|holeCount), for D["drill_d"] diamonds.
@@ -7,7 +6,6 @@ using System.Collections.Generic;
 public class PopupDialog_GearDrill : PopupDialog_GearCommon
 {
 	public UILabel LABEL_DIAMONDS;
-	public UIPanel TUTORIAL_PANEL_DRILL;
 
 	public bool IsWearing { get; set; }
 	public int WoreIndex { get; set; }
@@ -17,9 +15,6 @@ public class PopupDialog_GearDrill : PopupDialog_GearCommon
 	{
 		base.onOpen(param);
 		LABEL_DIAMONDS.text = "" + (int)GameDataCenter.D["drill_d"];
-		if (TutorialMgr.getInstance().isActive()) {
-			TutorialMgr.getInstance().PANEL_BUTTON_GEAR_DRILL = TUTORIAL_PANEL_DRILL;
-		}
 	}
 
 	public void onClickDrill()
@@ -56,13 +51,6 @@ public class PopupDialog_GearDrill : PopupDialog_GearCommon
 			m_inst.m_data["h"] = System.Convert.ToInt32(args[1]);
 			DialogMgr.getInstance().popDialog();
 			DialogMgr.getInstance().broadcastEvent(Events.GEAR_DRILL_COMPLETE, m_inst);
-			if (IsWearing) {
-				List<object> param = new List<object>();
-				param.Add("f" + FairyIndex + "g" + WoreIndex);
-				param.Add(m_inst);
-				param.Add(FairyIndex.ToString());
-				DialogMgr.getInstance().broadcastEvent(Events.GEAR_DRILL_WEARING_COMPLETE, param);
-			}
 			DialogMgr.getInstance().broadcastEvent(Events.TUT_DRILL_CLICKED);
 		}, (error) => {
 			Global.getInstance().alert(error);

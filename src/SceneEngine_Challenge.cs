@@ -10,8 +10,7 @@ public class SceneEngine_Challenge : SceneEngine_Play
 	/// </summary>
 	public class Sandbox
 	{
-		public float Rate;
-		public bool TestHappen { get { return Random.value < Rate; } }
+		public bool TestHappen { get { return Random.value < 0.1f; } }
 	}
 
 	public Transform METEORITE_SPAWN_POINT;
@@ -32,7 +31,7 @@ public class SceneEngine_Challenge : SceneEngine_Play
 	protected override void Awake()
 	{
 		base.Awake();
-		HitSandbox = new Sandbox { Rate = 0.1f };
+		HitSandbox = new Sandbox();
 	}
 
 	public static new SceneEngine_Challenge getInstance()
