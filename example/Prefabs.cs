@@ -10,18 +10,18 @@ namespace GameHost
 {
 	public static class Prefabs
 	{
-		public static readonly Assembly GAME = typeof(Global).Assembly;
+		static readonly Assembly GAME = typeof(Global).Assembly;
 		const int MAX_DEPTH = 3;
 
 		// Lengths the code indexes, by class name or field-name prefix (first match); else 4.
 		static readonly string[] LENGTHS = {
 			"CLICK_TIPS:6", "PopupDialog_GearFuse:7", "HUD_DAILY_CHECKIN_:7", "HUD_ADS_REWARD_:5", "HUD_AD_REWARD_:5", "PAYMENT_:6",
-			"CAMERAS:1", "BGMS:2", "VOICES_:6", "BULLETS:12", "MESSAGES:3",
+			"VOICES_:6", "BULLETS:12", "MESSAGES:3",
 		};
 
 		// Fields that name a prefab (a template the code spawns or copies), not a part of the object:
 		// field name -> component class [, tag].
-		public static readonly Dictionary<string, string> TEMPLATES = new Dictionary<string, string> {
+		static readonly Dictionary<string, string> TEMPLATES = new Dictionary<string, string> {
 			{ "BULLET", "BulletEnemy,EnemyBullet" }, { "BULLET_2", "BulletEnemy,EnemyBullet" }, { "BULLETS", "BulletPlayer,PlayerBullet" },
 			{ "PLAYER_BULLET_B", "BulletPlayer,PlayerBullet" }, { "EXPLODE", "tk2dSpriteAnimator+Explode" }, { "EXPLODE_ENEMY", "tk2dSpriteAnimator+Explode" }, { "EXPLODE_BOSS", "tk2dSpriteAnimator+Explode" },
 			{ "EXPLODE_PLAYER", "ParticleSystem" }, { "EXPLODE_PLAYER_REVIVE", "ParticleSystem" }, { "HP_INDICATOR", "tk2dTextMesh" },
@@ -56,8 +56,7 @@ namespace GameHost
 
 		public static Type type(string name)
 		{
-			return GAME.GetType(name, false, true) ?? typeof(GameObject).Assembly.GetTypes().FirstOrDefault(t => t.Name == name)
-				?? typeof(UILabel).Assembly.GetTypes().FirstOrDefault(t => t.Name == name);
+			return GAME.GetType(name, false, true) ?? typeof(GameObject).Assembly.GetTypes().FirstOrDefault(t => t.Name == name);
 		}
 
 		public static GameObject child(string name, Transform parent, bool active = true)
@@ -117,7 +116,7 @@ namespace GameHost
 			return GAME.GetTypes().Concat(t.Assembly.GetTypes()).FirstOrDefault(x => !x.IsAbstract && t.IsAssignableFrom(x));
 		}
 
-		public static IEnumerable<FieldInfo> serialized(Type t)
+		static IEnumerable<FieldInfo> serialized(Type t)
 		{
 			for (; t != null && t.Assembly == GAME; t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
@@ -174,14 +173,14 @@ namespace GameHost
 			return comp;
 		}
 
-		public static object pick(GameObject go, Type t)
+		static object pick(GameObject go, Type t)
 		{
 			if (t == typeof(GameObject)) return go;
 			return go.GetComponent(t) ?? (t == typeof(Transform) ? go.transform : go.AddComponent(concrete(t)));
 		}
 
 		// Resident HUD panels start hidden, and each of their parts sits in the panel its name belongs to
-		// (ALERT_TITLE in HUD_ALERT_DIALOG, DIAMOND2COIN_LABEL_USE in HUD_DIAMOND2COIN ...).
+		// (ALERT_TITLE in HUD_ALERT_DIALOG, DIAMOND2COIN_LABEL_USE in HUD_DIAMOND2COIN, the ad rows in HUD_DAILY_CHECKIN ...).
 		public static void nestPanels(Component c)
 		{
 			Func<string, string> strip = n => n.StartsWith("HUD_") ? n.Substring(4) : n;
@@ -204,7 +203,8 @@ namespace GameHost
 			foreach (Transform k in kids) {
 				if (hidden.Contains(k.gameObject)) k.gameObject.SetActive(false);
 				if (panels.Contains(k.gameObject) && k.name.StartsWith("HUD_")) continue;
-				GameObject best = panels.Where(p => p != k.gameObject && (strip(k.name) == key(p.name) || strip(k.name).StartsWith(key(p.name) + "_") && key(p.name).Length < key(k.name).Length))
+				string kn = strip(k.name).StartsWith("AD") ? "DAILY_CHECKIN_" + strip(k.name) : strip(k.name);
+				GameObject best = panels.Where(p => p != k.gameObject && (kn == key(p.name) || kn.StartsWith(key(p.name) + "_") && key(p.name).Length < key(k.name).Length))
 					.OrderByDescending(p => key(p.name).Length).FirstOrDefault();
 				if (best != null) k.parent = best.transform;
 			}

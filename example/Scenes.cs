@@ -27,11 +27,9 @@ namespace GameHost
 		{
 			var all = new List<GameObject>();
 			foreach (string n in RESIDENTS) {
-				Type t = Prefabs.type(n);
-				if (t == null) { Console.WriteLine("host: no class " + n); continue; }
 				GameObject go = new GameObject(n);
 				go.SetActive(false);
-				Component c = go.AddComponent(t);
+				Component c = go.AddComponent(Prefabs.type(n));
 				if (c is DialogMgr) dialogs((DialogMgr)c);
 				Prefabs.fill(c, 0);
 				if (n == "ResidentPrefabs") Prefabs.nestPanels(c);

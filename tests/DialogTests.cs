@@ -101,6 +101,11 @@ public class DialogTests
 			Assert.Equal(3, Inventory.getInstance().Gears.Count);
 			Assert.True((int)target.m_data["exp"] > 0);
 			Assert.Equal(4900, Coins);
+			var fuse = Object.FindObjectOfType<PopupDialog_GearFuse>();	// the exp bar moves to its new width
+			g.Run("frames 31");
+			string[] exp = fuse.LABEL_EXP.text.Split('/');
+			Assert.Equal((int)(int.Parse(exp[0]) * 300f / int.Parse(exp[1])), (int)fuse.FILL_CLIPPER.baseClipRegion.x);
+			Assert.True(fuse.FILL_CLIPPER.baseClipRegion.x > 0);
 			g.Run("send " + d + " onClickAuto");
 			Assert.Equal(Locale.getString("FUSE_FAIL_TIP"), Hud.ALERT_TITLE.text);
 			Assert.False(Commands.find(d + "/BUTTON_FUSE").activeSelf);

@@ -1,5 +1,5 @@
 // The rules the item dialogs rest on: the bag reply and bag indices, level drops, gear holes, gems and
-// attributes, paging a long text, and the fuse bar's tween.
+// attributes, and paging a long text.
 using System.Collections.Generic;
 using LitJson;
 using UnityEngine;
@@ -83,18 +83,5 @@ public class ItemTests
 		Assert.Equal(new string('x', 20), label.text);	// the last page stays
 		pd.init(label, null);
 		Assert.False(pd.gotoNextPage());
-	}
-
-	[Fact]
-	public void TweenIntMovesOverItsTimeAndStops()
-	{
-		Engine.Reset();
-		var t = new TweenInt(0, 300, 1f);
-		Assert.Equal(0, t.Value);
-		for (int i = 0; i < 15; i++) Engine.Step(1f / 30f);
-		Assert.InRange(t.Value, 145, 155);
-		for (int i = 0; i < 30; i++) Engine.Step(1f / 30f);
-		Assert.Equal(300, t.Value);
-		Assert.Equal(9, new TweenInt(5, 9, 0f).Value);
 	}
 }

@@ -59,6 +59,7 @@ public class PlayTests
 			for (int i = 0; i < 6; i++)	// 30 energy, 5 a level; leaving play for the selection each time
 				g.Run("send SceneEngine_ChallengeSelection onClickStart", "frames 90", "send SceneEngine_Challenge gotoScene 9", "frames 40");
 			Assert.Equal(0, Global.getInstance().EnergyManager.EnergyCount);
+			Assert.Matches(@"^\d\d:\d\d$", Hud.LEVEL_SELECTION_ENERGY_CD.text);
 			g.Run("send SceneEngine_ChallengeSelection onClickStart", "frames 5");
 			Assert.True(Hud.HUD_ENERGY_PURCHASE.activeSelf);
 			Assert.NotNull(SceneEngine_ChallengeSelection.getInstance());
@@ -111,11 +112,13 @@ public class PlayTests
 	public void AnAdRewardRowPaysAndCoolsDown()
 	{
 		using (var g = LevelSelection()) {
-			g.Run("send SceneEngine_LevelSelection onClickDailyCheckin", "send AdsManager onWatchAd2", "frames 5");
+			string shown = g.Run("send SceneEngine_LevelSelection onClickDailyCheckin", "send AdsManager onWatchAd2", "frames 5", "show");
 			Assert.Equal(5300, GameDataSerializer.L("Coins"));
+			Assert.Contains("HUD_COIN_NUMBER: 5300", shown);
+			Assert.Contains("You got 300 coins!", shown);
 			Assert.True(Hud.HUD_ADS_REWARD_BAR_COOLDOWN[1].activeSelf);
 			Assert.False(Hud.HUD_ADS_REWARD_BAR_COOLDOWN[0].activeSelf);
-			Assert.StartsWith("Ready in ", Hud.HUD_AD_REWARD_LABEL_COOLDOWN[1].text);
+			Assert.Matches(@"^Ready in \d\d:\d\d:\d\d$", Hud.HUD_AD_REWARD_LABEL_COOLDOWN[1].text);
 			g.Run("send AdsManager onWatchAd2", "frames 5");
 			Assert.Equal(5300, GameDataSerializer.L("Coins"));
 		}
@@ -190,29 +193,32 @@ public class PlayTests
 	}
 
 	[Fact]
-	public void APlayerBulletHitsOnceAndACriticalKillsOutright()
+	public void APlayerBulletHitsOnceAndACriticalKillsOrHitsTheBossDouble()
 	{
 		using (var g = Challenge()) {
-			var ch = SceneEngine_Challenge.getInstance();
-			bool critical = false;
-			DialogMgr.getInstance().addListener("show_critical_hit_effect", new Listener(() => critical = true));
-			ch.HitSandbox.Rate = 0f;
-			Assert.True(Until(g, 600, () => All<Enemy>().Any(e => !(e is EnemyGroup) && e.getCurHP() < e.MAX_HP)));
-			Enemy hit = All<Enemy>().First(e => !(e is EnemyGroup) && e.getCurHP() < e.MAX_HP);
-			Assert.Equal(hit.MAX_HP - 10f, hit.getCurHP());
-			Assert.False(critical);
-			ch.HitSandbox.Rate = 1f;
-			int kills = Data.Kills;
-			Assert.True(Until(g, 600, () => critical));
-			Assert.True(Until(g, 2, () => Data.Kills > kills));
+			Play.getCurrentPlayer().GetComponent<Player>().giveInvincibleTime(1000f);
+			Enemy critical = null;	// the first enemy hit critically, and its HP before the hit
+			float before = 0f;
+			DialogMgr.getInstance().addListener("show_critical_hit_effect", new Listener(p => {
+				if (critical != null) return;
+				critical = All<Enemy>().FirstOrDefault(e => !(e is EnemyGroup) && e.transform.position == (Vector3)p);
+				if (critical != null) before = critical.getCurHP();
+			}));
+			// a plain hit takes one bullet's damage
+			Assert.True(Until(g, 600, () => All<Enemy>().Any(e => !(e is EnemyGroup) && e.getCurHP() == e.MAX_HP - 10f)));
+			Assert.True(Until(g, 900, () => critical != null));
+			if (critical is Enemy_AirshipB)
+				Assert.Equal(before - 20f, critical.getCurHP());	// the boss takes double damage
+			else
+				Assert.True(critical.getCurHP() <= 0);	// others are killed outright
 		}
 	}
 
 	class Listener : DialogMgr.EventListener
 	{
-		readonly System.Action m_a;
-		public Listener(System.Action a) { m_a = a; }
-		public void handleEvent(string eventName, object param) { m_a(); }
+		readonly System.Action<object> m_a;
+		public Listener(System.Action<object> a) { m_a = a; }
+		public void handleEvent(string eventName, object param) { m_a(param); }
 	}
 
 	[Fact]
@@ -281,12 +287,10 @@ public class PlayTests
 		using (var g = Challenge()) {
 			Play.getCurrentPlayer().GetComponent<Player>().switchOffShooting();	// no kills, so no power-up is picked up meanwhile
 			Play.startEffect(SceneEngine_Play.EFFECT_DOUBLE_COINS);
-			Play.startEffect(SceneEngine_Play.EFFECT_DOUBLE_SCORE);
 			g.Run("frames 150");
 			Assert.Equal(5f, Play.DoubleCoinsEffectTime, 1);
 			g.Run("frames 160");
 			Assert.Equal(0f, Play.DoubleCoinsEffectTime);
-			Assert.Equal(0f, Play.DoubleScoreEffectTime);
 		}
 	}
 

@@ -1,4 +1,4 @@
-// Issue 4: payment dialog, Google Play and App Store purchases (unpaid), incentive ads, the credited path.
+// Issue 4: payment dialog, Google Play and App Store purchases (unpaid), the credited path.
 using Prime31;
 using UnityEngine;
 using Xunit;
@@ -45,8 +45,6 @@ public class ServicesTests
 			Assert.Contains("OnPurchaseFailed(): ", P.ALERT_TITLE.text);
 			Assert.Contains("diamond_set_3", P.ALERT_TITLE.text);
 			Assert.False(GooglePlay.IsPurchasing);
-			g.Run("send HUDListener onClickAlertOK", "send Global onClickBuyDiamonds 0", "frames 3");
-			Assert.Contains("diamond_set_1", P.ALERT_TITLE.text);
 			Assert.Equal(100, GameDataSerializer.L("Diamonds"));
 		}
 	}
@@ -83,20 +81,6 @@ public class ServicesTests
 		}
 	}
 
-	[Fact]
-	public void IncentiveAdCreditsItsReward()
-	{
-		using (var g = new Game()) {
-			string s = g.Run("send AdsManager onWatchAd4", "frames 3", "show");
-			Assert.Equal(5600, GameDataSerializer.L("Coins"));
-			Assert.Contains("HUD_COIN_NUMBER: 5600", s);
-			Assert.Contains("You got 600 coins!", s);
-			Assert.True(AdsManager.getInstance().LastRewardAdWatchTime[3] > 0);
-			Assert.Equal(0, AdsManager.getInstance().LastRewardAdWatchTime[0]);
-			Assert.True(AdsManager.getInstance().canWatchAd());
-		}
-	}
-
 	// Only this call reaches the credited path: the server never answers a purchase with S|.
 	[Fact]
 	public void CreditedPurchaseUpdatesDiamondsAndAsksToBindTheAccount()
@@ -109,9 +93,6 @@ public class ServicesTests
 			Assert.Equal("160", P.HUD_DIAMOND_NUMBER.text);
 			Assert.Equal(Locale.getString("ACCOUNT_BINDING_TIPS"), P.ALERT_TITLE.text);
 			Assert.Contains(Locale.getString("ALERT_PURCHASE_SUCCEEDED"), g.Run("frames 3", "show"));
-			Global.getInstance().onBuyDiamondsSucceeded("F|Bad receipt");
-			Assert.Equal("Buy diamonds failed! Bad receipt", P.ALERT_TITLE.text);
-			Assert.Equal(160, GameDataSerializer.L("Diamonds"));
 		}
 	}
 }

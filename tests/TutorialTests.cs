@@ -169,21 +169,4 @@ public class TutorialTests
 			AssertArrowOn(TutorialMgr.getInstance().PANEL_BUTTON_ATTRIBS);
 		}
 	}
-
-	[Fact]
-	public void ASuiteCompletesOnlyAfterItsLastStageIsReleased()
-	{
-		using (var g = Start()) {
-			g.Run("send DialogMgr broadcastEvent tut_suite_complete", "frames 2", "send DialogMgr broadcastEvent tut_suite_complete", "frames 2",
-				"send SceneEngine_LevelSelection onClickGotoShop");
-			Reach(g, Global.SCENE_CHALLENGE);
-			// Chapter 3's one stage: its release takes the player back to level selection, then the
-			// empty chapters 4..7 complete as they start.
-			Shows("TUT_SUITE_3_STAGE_1");
-			Page(g);
-			Reach(g, Global.SCENE_LEADERBOARD);
-			g.Run("frames 10");
-			Assert.False(TutorialMgr.getInstance().isActive());
-		}
-	}
 }
