@@ -27,6 +27,8 @@ public class SceneEngine_LevelSelection : SceneEngine
 	{
 		base.onStart();
 		Global.getInstance().EnergyManager.updateEnergy();
+		ResidentPrefabs.getInstance().HUD_COIN_NUMBER.text = GameDataSerializer.L("Coins").ToString();
+		ResidentPrefabs.getInstance().HUD_DIAMOND_NUMBER.text = GameDataSerializer.L("Diamonds").ToString();
 		if (Global.getInstance().OpenAccountBindingOnStart)
 		{
 			Global.getInstance().OpenAccountBindingOnStart = false;
