@@ -57,7 +57,7 @@ public class Global : MonoBehaviour, DialogMgr.EventListener {
 		}
 	}
 
-	public System.Action DelegateAfterCloseAlert { get { return m_delegateAfterCloseAlert; } set { m_delegateAfterCloseAlert = value; } }
+	public System.Action DelegateAfterCloseAlert { get { return m_delegateAfterCloseAlert; } set { m_delegateAfterCloseAlert = null; } }
 	public bool OpenAccountBindingOnStart { get; set; }
 
 	public int LastSceneBeforeComingToPlayerSel { get; set; }
