@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Buttons of the resident alert and confirm dialogs: they close their dialog and run what Global.alert / Global.confirm left.
+/// Buttons of the resident alert and confirm dialogs (they close their dialog and run what Global.alert / Global.confirm left)
+/// and of the resident energy store's tiers.
 /// The back key closes the dialogs.
 /// </summary>
 public class HUDListener : MonoBehaviour
@@ -48,6 +49,14 @@ public class HUDListener : MonoBehaviour
 		Global.getInstance().DelegateAfterCloseAlert = null;
 		if (after != null)
 			after();
+	}
+
+	/// <summary>
+	/// An energy store tier (1-based) was clicked; the store opens from the challenge screens too.
+	/// </summary>
+	public void onBuyEnergy(int tier)
+	{
+		Global.getInstance().EnergyManager.onBuyEnergy(tier);
 	}
 
 	// The callbacks are cleared before running, as one may open the next confirm

@@ -73,14 +73,6 @@ public class SceneEngine_LevelSelection : SceneEngine
 		ResidentPrefabs.getInstance().ENERGY_STORE_DIAMOND_NUMBER.text = GameDataSerializer.L("Diamonds").ToString();
 	}
 
-	/// <summary>
-	/// An energy store tier (1-based) was clicked.
-	/// </summary>
-	public void onBuyEnergy(int tier)
-	{
-		Global.getInstance().EnergyManager.onBuyEnergy(tier);
-	}
-
 	public void onOpenAccountBind()
 	{
 		ResidentPrefabs.getInstance().HUD_ACCOUNT_BINDING.SetActive(true);

@@ -52,7 +52,7 @@ public class PlayTests
 	}
 
 	[Fact]
-	public void WithTooLittleEnergyStartOpensTheEnergyStoreInsteadOfPlaying()
+	public void WithTooLittleEnergyStartOpensTheEnergyStoreWhereATierBuysEnergy()
 	{
 		using (var g = LevelSelection()) {
 			g.Run("send SceneEngine_LevelSelection gotoScene 9", "frames 40");
@@ -64,6 +64,8 @@ public class PlayTests
 			Assert.True(Hud.HUD_ENERGY_PURCHASE.activeSelf);
 			Assert.NotNull(SceneEngine_ChallengeSelection.getInstance());
 			Assert.Null(Object.FindObjectOfType<SceneEngine_Loading>());
+			g.Run("send HUDListener onBuyEnergy 2", "send HUDListener onClickConfirmOK", "frames 2");	// the level selection is gone
+			Assert.Equal(30, Global.getInstance().EnergyManager.EnergyCount);
 			Assert.Empty(Engine.Errors);	// no stale listener of an earlier play scene's panel
 		}
 	}
@@ -72,7 +74,7 @@ public class PlayTests
 	public void BuyingEnergyAsksFirstAndWithTooFewDiamondsOpensThePayment()
 	{
 		using (var g = LevelSelection()) {
-			g.Run("send SceneEngine_LevelSelection onClickEnergyStore", "send SceneEngine_LevelSelection onBuyEnergy 2", "frames 1");
+			g.Run("send SceneEngine_LevelSelection onClickEnergyStore", "send HUDListener onBuyEnergy 2", "frames 1");
 			Assert.True(Hud.HUD_CONFIRM_DIALOG.activeSelf);
 			Assert.Equal("25", Hud.CONFIRM_DIAMONDS.text);
 			Assert.Equal(30, Global.getInstance().EnergyManager.EnergyCount);
@@ -80,9 +82,9 @@ public class PlayTests
 			Assert.Equal(75, GameDataSerializer.L("Diamonds"));
 			Assert.Equal(60, Global.getInstance().EnergyManager.EnergyCount);
 			Assert.Equal("75", Hud.ENERGY_STORE_DIAMOND_NUMBER.text);
-			g.Run("send SceneEngine_LevelSelection onBuyEnergy 3", "send HUDListener onClickConfirmOK", "frames 2");
+			g.Run("send HUDListener onBuyEnergy 3", "send HUDListener onClickConfirmOK", "frames 2");
 			Assert.Equal(30, GameDataSerializer.L("Diamonds"));
-			g.Run("send SceneEngine_LevelSelection onBuyEnergy 3", "frames 1");	// 45 > 30
+			g.Run("send HUDListener onBuyEnergy 3", "frames 1");	// 45 > 30
 			Assert.False(Hud.HUD_CONFIRM_DIALOG.activeSelf);
 			Assert.True(Hud.HUD_PAYMENT.activeSelf);
 			Assert.Equal(30, GameDataSerializer.L("Diamonds"));
