@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 
 /// <summary>
-/// A gem group of the composite list; a click hands it to the composite dialog when it holds enough gems (g_c_a).
+/// A gem group of the composite list; a click hands its first g_c_a gems to the composite dialog when it holds that many.
 /// </summary>
 public class GemSelListItem : MonoBehaviour
 {
@@ -33,8 +33,10 @@ public class GemSelListItem : MonoBehaviour
 			Global.getInstance().alert(string.Format(Locale.getString("COMPOSITE_LIST_TIPS"), needed));
 			return;
 		}
+		PopupDialog_GemCompositeList.GemData gems = new PopupDialog_GemCompositeList.GemData(m_gems.m_insts[0]);
+		gems.m_insts.AddRange(m_gems.m_insts.GetRange(1, needed - 1));
 		DialogMgr.getInstance().popDialog();
-		DialogMgr.getInstance().broadcastEvent(Events.GEM_COMPOSITION_SEL_COMPLETE, m_gems);
+		DialogMgr.getInstance().broadcastEvent(Events.GEM_COMPOSITION_SEL_COMPLETE, gems);
 		DialogMgr.getInstance().broadcastEvent(Events.TUT_GEMS_COMP_GEM_SELECTED);
 	}
 

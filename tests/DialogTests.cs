@@ -187,6 +187,27 @@ public class DialogTests
 	}
 
 	[Fact]
+	public void CompositeFromAGroupOfSevenLeavesTheSeventhWhereTheServerHasIt()
+	{
+		using (var g = new Game()) {
+			string d = DLG + "PopupDialog_GemComposite(Clone)", l = DLG + "PopupDialog_GemCompositeList(Clone)/SCROLLVIEW/LIST_ITEM(Clone)";
+			TutorialMgr.getInstance().init(LitJson.JsonMapper.ToObject("{\"t0\":1,\"t1\":1,\"t2\":1,\"t3\":1,\"t4\":1,\"t5\":1,\"t6\":1}"));
+			g.Run("send SceneEngine_MainMenu onQuickStart", "frames 60", "send SceneEngine_LevelSelection gotoScene 9", "frames 40");
+			for (int i = 0; i < 2; i++)	// the second play's drops hold a seventh ice gem
+				g.Run("send SceneEngine_ChallengeSelection onClickStart", "frames 90", "send SceneEngine_Challenge gotoScene 9", "frames 40");
+			g.Run("push Bag", "frames 3", "push GemComposite", "send " + d + " onClickGem1", "frames 1", "send " + l + " onClick", "frames 1");
+			Assert.Equal(7, CountOf(14));
+			g.Run("send " + d + " onClickComposite", "frames 1", OK, "frames 3");
+			Assert.Equal(1, CountOf(14));
+			Assert.Equal(1, CountOf(18));
+			int at = Bag.FindIndex(s => (int)s.m_data["gid"] == 14);
+			g.Run("push Bag", "frames 3");
+			Assert.Equal(at, Bag.FindIndex(s => (int)s.m_data["gid"] == 14));
+			Assert.Empty(Engine.Errors);
+		}
+	}
+
+	[Fact]
 	public void MailGivesRewardsOnceAndAnswersAFriendRequest()
 	{
 		using (var g = new Game()) {
