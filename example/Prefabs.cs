@@ -16,7 +16,7 @@ namespace GameHost
 		// Lengths the code indexes, by class name or field-name prefix (first match); else 4.
 		static readonly string[] LENGTHS = {
 			"CLICK_TIPS:6", "PopupDialog_GearFuse:7", "HUD_DAILY_CHECKIN_:7", "HUD_ADS_REWARD_:5", "HUD_AD_REWARD_:5", "PAYMENT_:6",
-			"VOICES_:6", "BULLETS:12", "MESSAGES:3",
+			"VOICES_:6", "BULLETS:12", "MESSAGES:3", "LABEL_ATTRIBUTES:5",
 		};
 
 		// Fields that name a prefab (a template the code spawns or copies), not a part of the object:
@@ -24,7 +24,7 @@ namespace GameHost
 		static readonly Dictionary<string, string> TEMPLATES = new Dictionary<string, string> {
 			{ "BULLET", "BulletEnemy,EnemyBullet" }, { "BULLET_2", "BulletEnemy,EnemyBullet" }, { "BULLETS", "BulletPlayer,PlayerBullet" },
 			{ "PLAYER_BULLET_B", "BulletPlayer,PlayerBullet" }, { "EXPLODE", "tk2dSpriteAnimator+Explode" }, { "EXPLODE_ENEMY", "tk2dSpriteAnimator+Explode" }, { "EXPLODE_BOSS", "tk2dSpriteAnimator+Explode" },
-			{ "EXPLODE_PLAYER", "ParticleSystem" }, { "EXPLODE_PLAYER_REVIVE", "ParticleSystem" }, { "HP_INDICATOR", "tk2dTextMesh" },
+			{ "EXPLODE_PLAYER", "ParticleSystem+PSRecycler" }, { "EXPLODE_PLAYER_REVIVE", "ParticleSystem+PSRecycler" }, { "HP_INDICATOR", "tk2dTextMesh" },
 			{ "ENEMY_HP", "EnemyHP" }, { "BOSS_HP", "EnemyHP" }, { "BONUS_COIN", "BonusEntity_Score,BonusEntity" },
 			{ "BONUS_GEM_RED", "BonusEntity_Score,GemRed" }, { "BONUS_GEM_GREEN", "BonusEntity_Score,GemGreen" }, { "BONUS_GEM_BLUE", "BonusEntity_Score,GemBlue" },
 			{ "POWERUP_DOUBLE_COINS", "BonusEntity_DoubleCoins,BonusEntity" }, { "POWERUP_DOUBLE_SCORE", "BonusEntity_DoubleScore,BonusEntity" },
@@ -180,11 +180,17 @@ namespace GameHost
 		}
 
 		// Resident HUD panels start hidden, and each of their parts sits in the panel its name belongs to
-		// (ALERT_TITLE in HUD_ALERT_DIALOG, DIAMOND2COIN_LABEL_USE in HUD_DIAMOND2COIN, the ad rows in HUD_DAILY_CHECKIN ...).
+		// (ALERT_TITLE in HUD_ALERT_DIALOG, DIAMOND2COIN_LABEL_USE in HUD_DIAMOND2COIN, the ad rows in HUD_DAILY_CHECKIN ...)
+		// or, where the name does not tell, the panel the code hides it through (inside).
 		public static void nestPanels(Component c)
 		{
 			Func<string, string> strip = n => n.StartsWith("HUD_") ? n.Substring(4) : n;
 			var named = new Dictionary<string, string> { { "HUD_FRIEND_SEARCH_ROOT", "FRIEND" }, { "PLAY_BOSS_WARNING_ROOT", "PLAY" } };
+			var inside = new Dictionary<string, string> {
+				{ "HUD_TUTORIAL_TIPS_CONSUMABLE_ITEM", "HUD_TUTORIAL_TIPS_CI" }, { "LEVEL_SELECTION_ENERGY_CD", "LEVEL_SELECTION_ENERGY_CD_FRAME" },
+				{ "HUD_DIAMOND2COIN_LOWER_PANEL", "HUD_DIAMOND2COIN" }, { "DIAMOND2COIN_LABEL_DIAMOND_NUM_LOWER", "HUD_DIAMOND2COIN_LOWER_PANEL" },
+				{ "DIAMOND2COIN_LABEL_COIN_NUM_LOWER", "HUD_DIAMOND2COIN_LOWER_PANEL" },
+			};
 			Func<string, string> key = n => {
 				if (named.ContainsKey(n)) return named[n];
 				n = strip(n);
@@ -202,6 +208,7 @@ namespace GameHost
 			}
 			foreach (Transform k in kids) {
 				if (hidden.Contains(k.gameObject)) k.gameObject.SetActive(false);
+				if (inside.ContainsKey(k.name)) { k.parent = panels.First(p => p.name == inside[k.name]).transform; continue; }
 				if (panels.Contains(k.gameObject) && k.name.StartsWith("HUD_")) continue;
 				string kn = strip(k.name).StartsWith("AD") ? "DAILY_CHECKIN_" + strip(k.name) : strip(k.name);
 				GameObject best = panels.Where(p => p != k.gameObject && (kn == key(p.name) || kn.StartsWith(key(p.name) + "_") && key(p.name).Length < key(k.name).Length))
