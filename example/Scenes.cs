@@ -32,7 +32,7 @@ namespace GameHost
 				Component c = go.AddComponent(Prefabs.type(n));
 				if (c is DialogMgr) dialogs((DialogMgr)c);
 				Prefabs.fill(c, 0);
-				if (n == "ResidentPrefabs") Prefabs.nestPanels(c);
+				if (n == "ResidentPrefabs" || n == "TutorialMgr") Prefabs.nestPanels(c);	// TutorialMgr: the arrow and its tips
 				if (c is ScreenMessageMgr) ((ScreenMessageMgr)c).clear();	// the message labels start hidden
 				all.Add(go);
 			}
