@@ -123,6 +123,7 @@ namespace GameHost
 			e.MAX_HP = 10f;
 			e.DAMAGE = 10f;
 			setup(e);
+			if (e is Enemy_AirshipB) ((Enemy_AirshipB)e).SA_SHOOTS = int.MaxValue;	// a boss fights until it is destroyed
 			Enemy first;	// enemies of a kind share their bullet and explosion prefabs (one pool entry each)
 			if (s_firstOfKind.TryGetValue(cls, out first) && first != null) { e.BULLET = first.BULLET; e.EXPLODE = first.EXPLODE; }
 			else s_firstOfKind[cls] = e;
