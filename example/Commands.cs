@@ -227,7 +227,8 @@ namespace GameHost
 			Console.WriteLine("bullets: enemy " + UnityEngine.Object.FindObjectsOfType<BulletEnemy>().Length + " player " + UnityEngine.Object.FindObjectsOfType<BulletPlayer>().Length
 				+ " meteorites " + UnityEngine.Object.FindObjectsOfType<Enemy_MeteoriteL_Challenge>().Length);
 			Console.WriteLine("drops: " + string.Join(", ", UnityEngine.Object.FindObjectsOfType<BonusEntity>().Select(b => b.name.Replace("(Clone)", "") + at(b.transform)))
-				+ "; explosions " + UnityEngine.Object.FindObjectsOfType<Explode>().Length);
+				+ "; explosions " + UnityEngine.Object.FindObjectsOfType<Explode>().Length
+				+ " player's " + UnityEngine.Object.FindObjectsOfType<ParticleSystem>().Count(p => p.name.StartsWith("EXPLODE_PLAYER")));
 		}
 	}
 }
