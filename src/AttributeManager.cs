@@ -32,7 +32,7 @@ public class AttributeManager
 		return s_singleton;
 	}
 
-	// {"lv":[..],"fa":[[..],..],"en":[[..],..]} by fairy
+	// {"lv":[..],"fa":[[..],..],"en":[[..],..],"wr":[[..],..]} by fairy
 	public void deserializeData(string data)
 	{
 		m_data = JsonMapper.ToObject(data);
@@ -54,6 +54,13 @@ public class AttributeManager
 	public int getSkillLevel(int playerType, int skill)
 	{
 		return (int)at(get(Skills, playerType.ToString()), skill);
+	}
+
+	// Bag index of the gear the fairy wears in the slot, -1 for none
+	public int getWornGear(int playerType, int slot)
+	{
+		JsonData wr = fairyValue("wr", playerType);
+		return wr != null && wr.IsArray && slot >= 0 && slot < wr.Count ? (int)toNumber(wr[slot]) : -1;
 	}
 
 	// Enchant kind (0..4) -> summed level on the fairy's worn gears
