@@ -14,6 +14,7 @@ namespace GameServer
 	public class StandInServer
 	{
 		const int FRIEND_ID = 10002, GEAR_KINDS = 12, ATTRIBUTE_KINDS = 9, MAX_CELLS = 60, LEVEL_ENERGY = 5, LEVEL_EXP = 1000;
+		const int GEAR_SLOTS = 4;
 		const string FRIEND_NAME = "Rival", NO_PURCHASE = "F|Purchases are not credited here";
 
 		class Player
@@ -23,6 +24,7 @@ namespace GameServer
 			public int[] AdTimes = new int[5], Tut = new int[7], Exp = new int[2];
 			public List<JsonData> Bag = new List<JsonData>();
 			public JsonData Skills;
+			public JsonData[] Worn = new JsonData[2 * GEAR_SLOTS];	// by fairy and slot: the worn gear, kept in the bag
 			public HashSet<int> Friends = new HashSet<int>(), Incoming = new HashSet<int> { FRIEND_ID }, MailsTaken = new HashSet<int>();
 		}
 
@@ -133,6 +135,7 @@ namespace GameServer
 				{ "api_accept_reward", () => acceptReward(1, 10, 0) }, { "api_accept_notice_reward", () => acceptReward(2, 0, 500) },
 				{ "api_buy_bag_cell", buyBagCell }, { "api_bag", () => "S|" + m_p.Cells + "|" + bagJson() }, { "api_tutorial_set", tutorialSet },
 				{ "api_gear_enchant", gearEnchant }, { "api_gear_fuse", gearFuse }, { "api_gear_wash", gearWash }, { "api_gear_drill", gearDrill },
+				{ "api_skill_upgrade", skillUpgrade }, { "api_gear_wear", gearWear },
 				{ "api_gem_composite", gemComposite }, { "api_gem_inlay", gemInlay }, { "api_gem_teardown", gemTeardown },
 				{ "api_sell_item", sellItem }, { "api_use_item", useItem }
 			};
@@ -199,18 +202,33 @@ namespace GameServer
 
 		string attributes()
 		{
-			JsonData a = JsonMapper.ToObject("{\"lv\":[],\"fa\":[],\"en\":[]}");
-			foreach (int exp in m_p.Exp) {
-				JsonData fa = list(), en = list();
+			JsonData a = JsonMapper.ToObject("{\"lv\":[],\"fa\":[],\"en\":[],\"wr\":[]}");
+			for (int f = 0; f < m_p.Exp.Length; f++) {
+				int exp = m_p.Exp[f];
+				JsonData fa = list(), en = list(), wr = list();
 				for (int k = 0; k < 14; k++)
 					fa.Add(k == 0 ? 2.0 * (exp / LEVEL_EXP) : 0.0);
 				for (int k = 0; k < 5; k++)
 					en.Add(0);
+				for (int s = 0; s < GEAR_SLOTS; s++)
+					wr.Add(wear(m_p.Worn[f * GEAR_SLOTS + s], fa, en));
 				a["lv"].Add(1 + exp / LEVEL_EXP);
 				a["fa"].Add(fa);
 				a["en"].Add(en);
+				a["wr"].Add(wr);
 			}
 			return a.ToJson();
+		}
+
+		// Adds a worn gear's attribute values and enchant levels to the fairy's; its bag index, -1 for none
+		int wear(JsonData g, JsonData fa, JsonData en)
+		{
+			int idx = m_p.Bag.FindIndex(o => ReferenceEquals(o, g));
+			for (int i = 0; idx >= 0 && i < (int)g["qa"]; i++)
+				fa[(int)g["a" + i]] = (double)fa[(int)g["a" + i]] + (double)g["v" + i];
+			for (int k = 0; idx >= 0 && k < 5; k++)
+				en[k] = (int)en[k] + (int)g["m" + k];
+			return idx;
 		}
 
 		string tutorial() { JsonData t = new JsonData(); for (int i = 0; i < m_p.Tut.Length; i++) t["t" + i] = m_p.Tut[i]; return t.ToJson(); }
@@ -333,6 +351,34 @@ namespace GameServer
 			m_p.Diamonds += diamonds;
 			m_p.Coins += coins;
 			return "S|" + m_p.Diamonds + (mail == 2 ? "|" + m_p.Coins : "");
+		}
+
+		string skillUpgrade()
+		{
+			JsonData levels = m_p.Skills.ContainsKey(S("fairy")) ? m_p.Skills[S("fairy")] : null;
+			int skill = I("skill");
+			if (levels == null || skill < 0 || skill >= levels.Count)
+				return "F|No such skill";
+			int lv = (int)levels[skill];
+			if (!m_table.ContainsKey("sk_c_" + (lv + 1)))
+				return "F|This skill is at its highest level";
+			if (I("is_tut") != 1 && !pay(D("sk_c_" + (lv + 1)), 0))
+				return "F|Not enough coins";
+			levels[skill] = lv + 1;
+			return "S|" + m_p.Coins + "|" + m_p.Skills.ToJson();
+		}
+
+		string gearWear()
+		{
+			JsonData g = item(I("idx"));
+			int fairy = I("fairy"), slot = I("slot");
+			if (g == null || (int)g["type"] == 1 || fairy < 0 || fairy >= m_p.Exp.Length || slot < 0 || slot >= GEAR_SLOTS)
+				return "F|No such gear or slot";
+			for (int i = 0; i < m_p.Worn.Length; i++)
+				if (ReferenceEquals(m_p.Worn[i], g))
+					m_p.Worn[i] = null;
+			m_p.Worn[fairy * GEAR_SLOTS + slot] = g;
+			return "S|" + attributes();
 		}
 
 		string buyBagCell()
