@@ -74,6 +74,11 @@ namespace GameHost
 			SceneEngine_Play play = c as SceneEngine_Play;
 			if (play != null) buildPlay(play, index == Global.SCENE_PLAY);
 			Prefabs.fill(c, 0);
+			SceneEngine_PlayerSelection ps = c as SceneEngine_PlayerSelection;
+			if (ps != null) {	// the gears page holds the gear slots and opens with its button
+				foreach (UILabel l in ps.GEAR_SLOTS) l.transform.parent = ps.GEARS_PAGE.transform;
+				ps.GEARS_PAGE.SetActive(false);
+			}
 			if (index == Global.SCENE_PLAY) {	// the stage scene has no challenge spawner (fill made blank ones)
 				foreach (EnemySpawnChallenge s in play.CHALLENGE_ENEMY_SPAWNER) s.gameObject.SetActive(false);
 				play.CHALLENGE_ENEMY_SPAWNER.Clear();
