@@ -365,6 +365,7 @@ namespace GameServer
 			if (I("is_tut") != 1 && !pay(D("sk_c_" + (lv + 1)), 0))
 				return "F|Not enough coins";
 			levels[skill] = lv + 1;
+			m_p.Skills[S("fairy")] = levels;	// drops the record's cached JSON text
 			return "S|" + m_p.Coins + "|" + m_p.Skills.ToJson();
 		}
 
