@@ -16,6 +16,7 @@ public sealed class Game : IDisposable
 	public Game(string platform = "Android", string userId = null)
 	{
 		Engine.Reset();
+		AttributeManager.getInstance().deserializeData("{}");	// as at a program's start: none until a sign-in sends them
 		m_server.Start();
 		Environment.SetEnvironmentVariable("GAME_SERVER_URL", m_server.Url);
 		Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", Path.Combine(Path.GetTempPath(), "prefs_" + Guid.NewGuid().ToString("N") + ".txt"));

@@ -4,7 +4,7 @@ using LitJson;
 using UnityEngine;
 using Xunit;
 
-// Level selection, energy, check-in, ads, and play (challenge and stage), driven as the host does.
+// Level selection, the attributes screen's skills and gears, energy, check-in, ads, and play (challenge and stage), driven as the host does.
 public class PlayTests
 {
 	// Signed in as a player who has finished the tutorial (every chapter done), at the level selection.
@@ -48,6 +48,39 @@ public class PlayTests
 			Assert.Null(Object.FindObjectOfType<SceneEngine_Loading>());
 			Assert.True(Play is SceneEngine_Challenge && Play.isPlayStarted());
 			Assert.Empty(Engine.Errors);
+		}
+	}
+
+	[Fact]
+	public void ASkillUpgradeWithTooFewCoinsChangesNothing()
+	{
+		using (var g = LevelSelection()) {
+			g.Run("send SceneEngine_LevelSelection onClickAttribs", "frames 40");
+			g.Run("send SceneEngine_PlayerSelection onClickSkillUpgrade 0", "frames 3");	// level 2 for 3000 of the 5000 coins
+			Assert.Equal(2000, GameDataSerializer.L("Coins"));
+			g.Run("send SceneEngine_PlayerSelection onClickSkillUpgrade 0", "frames 3");	// level 3 costs 6000
+			Assert.Equal(2000, GameDataSerializer.L("Coins"));
+			Assert.Equal(2, AttributeManager.getInstance().getSkillLevel(Data.PlayerType, 0));
+			Assert.Equal("Not enough coins", Hud.ALERT_TITLE.text);
+		}
+	}
+
+	[Fact]
+	public void WearingAGearAddsItsAttributesAndEnchantsToTheFairys()
+	{
+		using (var g = new Game(userId: "10001")) {	// signed in: the attributes are the player's (in the tutorial: enchants are free)
+			SpecialInstance gear = Inventory.getInstance().Gears[0];
+			g.Run("send SceneEngine_MainMenu onQuickStart", "frames 60", "push GearEnchant gear 0",
+				"send DialogMgr/DLG_ROOT/PopupDialog_GearEnchant(Clone) onClickEnchant", "frames 3", "send DialogMgr/DLG_ROOT/PopupDialog_GearEnchant(Clone) onClickClose");
+			float[] fa = Enumerable.Range(0, 14).Select(k => AttributeManager.FA(k)).ToArray();
+			for (int i = 0; i < (int)gear.m_data["qa"]; i++)
+				fa[(int)gear.m_data["a" + i]] += (float)(double)gear.m_data["v" + i];
+			g.Run("send SceneEngine_LevelSelection onClickAttribs", "frames 40", "send SceneEngine_PlayerSelection onClickGear 0", "frames 1",
+				"send DialogMgr/DLG_ROOT/PopupDialog_GearSelection(Clone)/SCROLL_VIEW/GEAR_LIST_ITEM(Clone) onClick", "frames 3");
+			for (int k = 0; k < 14; k++)
+				Assert.Equal(fa[k], AttributeManager.FA(k), 3);
+			Assert.Equal(1, AttributeManager.getInstance().getGearEnchant(Data.PlayerType)[0]);
+			Assert.Equal(0, AttributeManager.getInstance().getWornGear(Data.PlayerType, 0));
 		}
 	}
 

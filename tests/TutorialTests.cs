@@ -109,6 +109,47 @@ public class TutorialTests
 	}
 
 	[Fact]
+	public void Chapter2RunsThroughTheAttributesScreenToItsUploadAndTheTutorialEnds()
+	{
+		using (var g = Start()) {
+			TutorialMgr tm = TutorialMgr.getInstance();
+			g.Run("send DialogMgr broadcastEvent tut_suite_complete", "frames 2");
+			Page(g);
+			AssertArrowOn(tm.PANEL_BUTTON_ATTRIBS);
+			Go(g, "send SceneEngine_LevelSelection onClickAttribs", Global.SCENE_PLAYER_SELECTION);
+			Page(g);
+			AssertArrowOn(tm.PANEL_BUTTON_SKILL_UPGRADE);
+			g.Run("send SceneEngine_PlayerSelection onClickSkillUpgrade 0", "frames 3");
+			Assert.Equal(2, AttributeManager.getInstance().getSkillLevel(GameDataCenter.getInstance().PlayerType, 0));
+			Shows("TUT_SUITE_2_STAGE_5");
+			Page(g);
+			AssertArrowOn(tm.PANEL_BUTTON_ATTRIBS_BACK);
+			Go(g, "send SceneEngine_PlayerSelection onClickAttribsBack", Global.SCENE_LEADERBOARD);
+			Go(g, "send SceneEngine_LevelSelection onClickGotoShop", Global.SCENE_CHALLENGE);
+			Go(g, "send SceneEngine_ChallengeSelection onClickStart", Global.SCENE_CHALLENGE_RESULT);
+			Page(g);
+			Go(g, "send SceneEngine_ChallengeResult onClickGoHome", Global.SCENE_LEADERBOARD);
+			Go(g, "send SceneEngine_LevelSelection onClickAttribs", Global.SCENE_PLAYER_SELECTION);
+			AssertArrowOn(tm.PANEL_BUTTON_GEARS);
+			g.Run("send SceneEngine_PlayerSelection onClickGears", "frames 1");
+			AssertArrowOn(tm.PANEL_BUTTON_GEAR1);
+			g.Run("send SceneEngine_PlayerSelection onClickGear 0", "frames 1");
+			Assert.Equal(TutorialMgr.FOCUS_PANEL_DEPTH, tm.PANEL_BUTTON_GEAR_TO_EQUIP.depth);
+			g.Run("send DialogMgr/DLG_ROOT/PopupDialog_GearSelection(Clone)/SCROLL_VIEW/GEAR_LIST_ITEM(Clone) onClick", "frames 3");
+			Assert.NotEqual("", SceneEngine_PlayerSelection.getInstance().GEAR_SLOTS[0].text);
+			Shows("TUT_SUITE_2_STAGE_15");
+			Page(g);
+			g.Run("frames 10");
+			// The upload answered S, so chapter 3 started; 4..7 (no stages) end as they start.
+			Shows("TUT_SUITE_3_STAGE_1");
+			Page(g);
+			g.Run("frames 20");
+			Assert.False(tm.isActive());
+			Assert.Empty(Engine.Errors);
+		}
+	}
+
+	[Fact]
 	public void WithEveryChapterDoneTheTutorialStaysOff()
 	{
 		using (var g = Start()) {
