@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using LitJson;
 
 /// <summary>
-/// The fairies' levels, attributes, gear enchants and skills from sign-in, and the monster and boss stats of the game table.
+/// The fairies' levels, attributes, gear enchants, worn gears and skills from sign-in, and the monster and boss stats of the game table.
 /// </summary>
 public class AttributeManager
 {

@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 
 /// <summary>
-/// A row of the gear selection list; a click hands its gear on (EventIndex 0: the fuse dialog) and closes the list.
+/// A row of the gear selection list; a click hands its gear on (EventIndex 0: the fuse dialog, 1: the attributes screen's gear slot) and closes the list.
 /// </summary>
 public class GearSelectionListItem : MonoBehaviour
 {
