@@ -220,7 +220,7 @@ namespace GameHost
 			if (SceneEngine_Play.getInstance() == null) return;
 			GameDataCenter dc = GameDataCenter.getInstance();
 			SceneEngine_Play sc = SceneEngine_Play.getInstance();
-			Console.WriteLine("play: " + sc.PlayState + " score " + dc.Score + " coins " + dc.CoinsCurLevel + " kills " + dc.Kills + " hp " + dc.PlayerCurrentHP + " player " + sc.getCurrentPlayer().name + at(sc.getCurrentPlayer())
+			Console.WriteLine("play: " + sc.PlayState + " score " + dc.Score + " coins " + dc.CoinsCurLevel + " kills " + dc.Kills + " hp " + dc.PlayerCurrentHP + " weapon " + dc.WeaponLevel + " player " + sc.getCurrentPlayer().name + at(sc.getCurrentPlayer())
 				+ (sc.RushFactor != 1f ? " speed x" + sc.RushFactor : "") + (ResidentPrefabs.getInstance().HUD_BOSS_WARNING.activeSelf ? " [BOSS WARNING]" : ""));
 			var enemies = UnityEngine.Object.FindObjectsOfType<Enemy>().Where(e => !(e is EnemyGroup)).ToList();
 			Console.WriteLine("enemies " + enemies.Count + ": " + string.Join(", ", enemies.Select(e => e.GetType().Name + at(e.transform) + " hp " + e.getCurHP())));
