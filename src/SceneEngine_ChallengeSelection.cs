@@ -1,3 +1,5 @@
+using UnityEngine;
+
 /// <summary>
 /// Challenge selection (scene 9): starting spends energy, then plays or opens the energy store; the
 /// consumables panel shows in shop mode.
@@ -62,19 +64,32 @@ public class SceneEngine_ChallengeSelection : SceneEngine
 	}
 
 	/// <summary>
-	/// Takes the picked consumable into the inventory and the shop's list. The game table holds no
-	/// consumable price, so only the tutorial's free pick is taken.
+	/// Buys the picked consumable from the server (free in the tutorial) into the inventory and the
+	/// shop's list; the reply is S|coins|count or F|message.
 	/// </summary>
 	public void onClickBuy()
 	{
 		DialogMgr.getInstance().broadcastEvent("tut_buy_consumable_clicked");
-		if (m_pickedItem < 0 || !TutorialMgr.getInstance().isActive())
+		if (m_pickedItem < 0)
 		{
 			return;
 		}
-		string key = SceneEngine_Play.ITEM_KEYS[m_pickedItem];
-		GameDataSerializer.getInstance().setDataInventory(key, GameDataSerializer.L(key) + 1);
-		DialogMgr.getInstance().broadcastEvent("consumable_item_add_one_item", m_pickedItem);
+		int itemId = m_pickedItem;
 		m_pickedItem = -1;
+		WWWForm form = new WWWForm();
+		form.AddField("userid", GameDataSerializer.getInstance().UserID);
+		form.AddField("item", itemId);
+		form.AddField("is_tut", TutorialMgr.getInstance().isActive() ? 1 : 0);
+		WWWMgr.getInstance().baseRequest("http://203.0.113.10/ff/api_buy_consumable.php", form, delegate(string response) {
+			string[] tokens = response.Split('|');
+			if (tokens[0] != "S")
+			{
+				Global.getInstance().alert(tokens.Length > 1 ? tokens[1] : response);
+				return;
+			}
+			GameDataSerializer.getInstance().setDataInventory("Coins", System.Convert.ToInt32(tokens[1]));
+			GameDataSerializer.getInstance().setDataInventory(SceneEngine_Play.ITEM_KEYS[itemId], System.Convert.ToInt32(tokens[2]));
+			DialogMgr.getInstance().broadcastEvent("consumable_item_add_one_item", itemId);
+		}, delegate(string error) { Global.getInstance().alert(error); }, true);
 	}
 }

@@ -295,6 +295,8 @@ public class PlayTests
 	{
 		using (var g = LevelSelection()) {
 			g.Run("send SceneEngine_LevelSelection gotoScene 9", "frames 40");
+			for (int i = 0; i < 3; i++)	// a new player has none: three slowdowns bought
+				g.Run("send SceneEngine_ChallengeSelection onClickConsumable 1", "send SceneEngine_ChallengeSelection onClickBuy", "frames 1");
 			Transform shop = GameObject.Find("/SceneEngine_ChallengeSelection").transform.Find("CONSUMABLE_LIST");
 			Assert.Equal(Vector3.zero, shop.localPosition);
 			Assert.Equal(3, shop.Find("GRID").childCount);
@@ -313,6 +315,36 @@ public class PlayTests
 			Assert.Equal(0.5f, Play.RushFactor);
 			g.Run("frames 20");
 			Assert.Equal(1f, Play.RushFactor);
+		}
+	}
+
+	[Fact]
+	public void ABoughtItemCostsItsPriceAndIsInTheNextPlaysPanel()
+	{
+		using (var g = LevelSelection()) {
+			g.Run("send SceneEngine_LevelSelection gotoScene 9", "frames 40",
+				"send SceneEngine_ChallengeSelection onClickConsumable 2", "send SceneEngine_ChallengeSelection onClickBuy", "frames 1");
+			int coins = 5000 - (int)GameDataCenter.D["cons_c_2"];
+			Assert.Equal(coins, GameDataSerializer.L("Coins"));
+			g.Run("load 2", "frames 30", "send SceneEngine_MainMenu onQuickStart", "frames 60");	// signed in again
+			Assert.Equal(coins, GameDataSerializer.L("Coins"));
+			g.Run("send SceneEngine_LevelSelection gotoScene 9", "frames 40", "send SceneEngine_ChallengeSelection onClickStart", "frames 100");
+			Assert.Equal(new[] { SceneEngine_Play.EFFECT_RUSH }, Play.CONSUMABLE_LIST.GetComponentsInChildren<ConsumableListItem>().Select(i => i.ItemId));
+		}
+	}
+
+	[Fact]
+	public void WithTooFewCoinsTheShopBuysNothing()
+	{
+		using (var g = LevelSelection()) {
+			g.Run("send SceneEngine_LevelSelection gotoScene 9", "frames 40");
+			int price = (int)GameDataCenter.D["cons_c_7"], n = 5000 / price;
+			for (int i = 0; i <= n; i++)	// the last one is short of coins
+				g.Run("send SceneEngine_ChallengeSelection onClickConsumable 7", "send SceneEngine_ChallengeSelection onClickBuy", "frames 1");
+			Assert.Equal(5000 - n * price, GameDataSerializer.L("Coins"));
+			Assert.Equal(n, GameDataSerializer.L("Fireball"));
+			Assert.Equal(n, GameObject.Find("/SceneEngine_ChallengeSelection").transform.Find("CONSUMABLE_LIST/GRID").childCount);
+			Assert.Equal("Not enough coins", Hud.ALERT_TITLE.text);
 		}
 	}
 

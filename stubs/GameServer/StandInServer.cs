@@ -16,12 +16,14 @@ namespace GameServer
 		const int FRIEND_ID = 10002, GEAR_KINDS = 12, ATTRIBUTE_KINDS = 9, MAX_CELLS = 60, LEVEL_ENERGY = 5, LEVEL_EXP = 1000;
 		const int GEAR_SLOTS = 4;
 		const string FRIEND_NAME = "Rival", NO_PURCHASE = "F|Purchases are not credited here";
+		static readonly string[] ITEMS = { "Magnet", "SlowdownItems", "Rush", "PowerStar", "DoubleCoins", "DoublePoints", "Lightning", "Fireball" };
 
 		class Player
 		{
 			public string Id = "10001";
 			public int Coins = 5000, Diamonds = 100, Energy = 30, EnergyTime, CheckinDays, CheckinDay = -1, Cells = 30, Exchanges, ExchangeDay;
 			public int[] AdTimes = new int[5], Tut = new int[7], Exp = new int[2];
+			public int[] Items = new int[ITEMS.Length];
 			public List<JsonData> Bag = new List<JsonData>();
 			public JsonData Skills;
 			public JsonData[] Worn = new JsonData[2 * GEAR_SLOTS];	// by fairy and slot: the worn gear, kept in the bag
@@ -131,6 +133,7 @@ namespace GameServer
 			return new Dictionary<string, Func<string>> {
 				{ "api_signin", signin }, { "api_coin_exchange", coinExchange }, { "api_checkin", checkin }, { "api_incentive_ads", incentiveAds },
 				{ "api_level_start", levelStart }, { "api_buy_energy", buyEnergy }, { "api_friend_search", friendSearch }, { "api_friend_req", friendReq },
+				{ "api_level_end", levelEnd }, { "api_buy_consumable", buyConsumable },
 				{ "api_get_mail_notice", () => I("id") == 2 ? "S|Welcome|Welcome, pilot! Take these coins for your first flights.|0|500" : "F|No such notice" },
 				{ "api_accept_reward", () => acceptReward(1, 10, 0) }, { "api_accept_notice_reward", () => acceptReward(2, 0, 500) },
 				{ "api_buy_bag_cell", buyBagCell }, { "api_bag", () => "S|" + m_p.Cells + "|" + bagJson() }, { "api_tutorial_set", tutorialSet },
@@ -196,8 +199,10 @@ namespace GameServer
 
 		string inventory()
 		{
-			return "{\"Coins\":" + m_p.Coins + ",\"Diamonds\":" + m_p.Diamonds
-				+ ",\"SlowdownItems\":3,\"Magnet\":3,\"Rush\":3,\"PowerStar\":3,\"DoubleCoins\":3,\"DoublePoints\":3,\"Lightning\":3,\"Fireball\":3}";
+			string s = "{\"Coins\":" + m_p.Coins + ",\"Diamonds\":" + m_p.Diamonds;
+			for (int i = 0; i < ITEMS.Length; i++)
+				s += ",\"" + ITEMS[i] + "\":" + m_p.Items[i];
+			return s + "}";
 		}
 
 		string attributes()
@@ -312,6 +317,30 @@ namespace GameServer
 				(i < 4 ? specials : gears).Add(drop);
 			}
 			return "S|1|" + m_p.Energy + "|" + m_p.EnergyTime + "|" + specials.ToJson() + "|" + gears.ToJson();
+		}
+
+		string levelEnd()
+		{
+			int fairy = I("fairy"), coins = I("coins"), exp = I("exp");
+			if (fairy < 0 || fairy >= m_p.Exp.Length || coins < 0 || exp < 0)
+				return "F|Bad play result";
+			int lv = m_p.Exp[fairy] / LEVEL_EXP;
+			m_p.Coins += coins;
+			m_p.Exp[fairy] += exp;
+			for (int i = 0; i < ITEMS.Length; i++)
+				m_p.Items[i] = Math.Clamp(I(ITEMS[i]), 0, m_p.Items[i]);
+			return "S|" + m_p.Coins + "|" + (m_p.Exp[fairy] / LEVEL_EXP > lv ? 1 : 0) + "|" + attributes();
+		}
+
+		string buyConsumable()
+		{
+			int id = I("item");
+			if (id < 0 || id >= ITEMS.Length)
+				return "F|No such item";
+			if (I("is_tut") != 1 && !pay(D("cons_c_" + id), 0))
+				return "F|Not enough coins";
+			m_p.Items[id]++;
+			return "S|" + m_p.Coins + "|" + m_p.Items[id];
 		}
 
 		string buyEnergy()
