@@ -275,8 +275,8 @@ public class SceneEngine_Play : SceneEngine_Playable, DialogMgr.EventListener
 			break;
 		case EFFECT_RUSH:
 			RushFactor = 2f;
-			m_speedTime = EFFECT_TIME;
-			m_player.giveInvincibleTime(EFFECT_TIME);
+			m_speedTime = (int)GameDataCenter.D["m_r_t"];
+			m_player.giveInvincibleTime(m_speedTime);
 			break;
 		case EFFECT_POWER_STAR:
 			m_powerStarTime = EFFECT_TIME;
@@ -328,7 +328,8 @@ public class SceneEngine_Play : SceneEngine_Playable, DialogMgr.EventListener
 	}
 
 	/// <summary>
-	/// Stops play and banks the level's coins; the result scene follows after GAMEOVER_TIME.
+	/// Stops play and reports the run's coins, EXP and consumables left to the server; the result scene
+	/// follows after GAMEOVER_TIME.
 	/// </summary>
 	private void endPlay()
 	{
@@ -340,7 +341,36 @@ public class SceneEngine_Play : SceneEngine_Playable, DialogMgr.EventListener
 		m_stateTime = GAMEOVER_TIME;
 		m_player.setInputEnabled(false);
 		m_player.switchOffShooting();
-		GameDataSerializer.UC(GameDataCenter.getInstance().CoinsCurLevel);
+		WWWForm form = new WWWForm();
+		form.AddField("userid", GameDataSerializer.getInstance().UserID);
+		form.AddField("fairy", GameDataCenter.getInstance().PlayerType);
+		form.AddField("coins", GameDataCenter.getInstance().CoinsCurLevel);
+		form.AddField("exp", AttributeManager.getInstance().ExpEaten);
+		foreach (string key in ITEM_KEYS)
+		{
+			form.AddField(key, GameDataSerializer.L(key));
+		}
+		WWWMgr.getInstance().baseRequest("http://203.0.113.10/ff/api_level_end.php", form, onLevelEnd, delegate(string error) { Global.getInstance().alert(error); });
+	}
+
+	/// <summary>
+	/// S|coins|levelUp(0/1)|attributes
+	/// </summary>
+	private void onLevelEnd(string response)
+	{
+		string[] tokens = response.Split('|');
+		if (tokens[0] != "S")
+		{
+			Global.getInstance().alert(tokens.Length > 1 ? tokens[1] : response);
+			return;
+		}
+		GameDataSerializer.getInstance().setDataInventory("Coins", System.Convert.ToInt32(tokens[1]));
+		AttributeManager.getInstance().deserializeData(tokens[3]);
+		if (tokens[2] == "1")
+		{
+			DialogMgr.getInstance().broadcastEvent("attribute_level_up");
+			DialogMgr.getInstance().broadcastEvent("tut_interest_level_up");
+		}
 	}
 
 	/// <summary>

@@ -202,6 +202,35 @@ public class PlayTests
 	}
 
 	[Fact]
+	public void APlaysCoinsOutlastTheNextServerReplyWithCoins()
+	{
+		using (var g = Challenge()) {
+			Assert.True(Until(g, 1500, () => Data.CoinsCurLevel > 0));
+			int coins = Data.CoinsCurLevel;
+			Play.onPlayerDieWithoutLeftLives();
+			g.Run("frames 130", "send SceneEngine_ChallengeResult onClickGoHome", "frames 60");
+			string shown = g.Run("send SceneEngine_LevelSelection onClickDailyCheckin", "send SceneEngine_LevelSelection onClickCheckin", "frames 2", "show");
+			Assert.Equal(5200 + coins, GameDataSerializer.L("Coins"));
+			Assert.Contains("You got 200 coins!", shown);
+		}
+	}
+
+	[Fact]
+	public void EnoughExpInAPlayBringsTheLevelUp()
+	{
+		using (var g = Challenge()) {
+			bool levelUp = false;
+			DialogMgr.getInstance().addListener("attribute_level_up", new Listener(p => levelUp = true));
+			AttributeManager.getInstance().ExpEaten = 1000;
+			Play.onPlayerDieWithoutLeftLives();
+			g.Run("frames 2");
+			Assert.True(levelUp);
+			Assert.True(Hud.CHALLENGE_RESULT_LEVEL_UP_EFFECT.isPlaying);
+			Assert.Equal(2, AttributeManager.getInstance().getLevel());
+		}
+	}
+
+	[Fact]
 	public void ThePlayerFollowsTheMouseDragWithinTheScreen()
 	{
 		using (var g = Challenge()) {
