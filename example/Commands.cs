@@ -220,8 +220,9 @@ namespace GameHost
 			if (SceneEngine_Play.getInstance() == null) return;
 			GameDataCenter dc = GameDataCenter.getInstance();
 			SceneEngine_Play sc = SceneEngine_Play.getInstance();
-			Console.WriteLine("play: " + sc.PlayState + " score " + dc.Score + " coins " + dc.CoinsCurLevel + " kills " + dc.Kills + " hp " + dc.PlayerCurrentHP + " weapon " + dc.WeaponLevel + " player " + sc.getCurrentPlayer().name + at(sc.getCurrentPlayer())
-				+ (sc.RushFactor != 1f ? " speed x" + sc.RushFactor : "") + (ResidentPrefabs.getInstance().HUD_BOSS_WARNING.activeSelf ? " [BOSS WARNING]" : ""));
+			Console.WriteLine("play: " + sc.PlayState + " score " + dc.Score + " coins " + dc.CoinsCurLevel + " kills " + dc.Kills + " hp " + dc.PlayerCurrentHP + " weapon " + dc.WeaponLevel + " lv " + AttributeManager.getInstance().getLevel() + " player " + sc.getCurrentPlayer().name + at(sc.getCurrentPlayer())
+				+ (sc.RushFactor != 1f ? " speed x" + sc.RushFactor : "") + (ResidentPrefabs.getInstance().HUD_BOSS_WARNING.activeSelf ? " [BOSS WARNING]" : "")
+				+ (ResidentPrefabs.getInstance().CHALLENGE_RESULT_LEVEL_UP_EFFECT.isPlaying ? " [LEVEL UP]" : ""));
 			var enemies = UnityEngine.Object.FindObjectsOfType<Enemy>().Where(e => !(e is EnemyGroup)).ToList();
 			Console.WriteLine("enemies " + enemies.Count + ": " + string.Join(", ", enemies.Select(e => e.GetType().Name + at(e.transform) + " hp " + e.getCurHP())));
 			Console.WriteLine("bullets: enemy " + UnityEngine.Object.FindObjectsOfType<BulletEnemy>().Length + " player " + UnityEngine.Object.FindObjectsOfType<BulletPlayer>().Length
