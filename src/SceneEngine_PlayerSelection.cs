@@ -31,15 +31,10 @@ public class SceneEngine_PlayerSelection : SceneEngine, DialogMgr.EventListener
 		DialogMgr.getInstance().addListener(Events.GEAR_SELECT_TO_EQUIP_COMPLETE, this);
 	}
 
-	void OnDestroy()
-	{
-		if (DialogMgr.getInstance() != null)
-			DialogMgr.getInstance().removeListener(Events.GEAR_SELECT_TO_EQUIP_COMPLETE, this);
-	}
-
 	public override void cleanUp()
 	{
 		base.cleanUp();
+		DialogMgr.getInstance().removeListener(Events.GEAR_SELECT_TO_EQUIP_COMPLETE, this);
 		s_singleton = null;
 	}
 
