@@ -164,10 +164,14 @@ public class Enemy : AIEntity
 
     /// <summary>
     /// Death runs doDestroy then onDestroy once HP reaches zero or below; HP goes negative on
-    /// overkill. Further calls after death run both again while HP stays at or below zero.
+    /// overkill. Further calls after death do nothing, so two hits in one frame kill only once.
     /// </summary>
     protected void onDoDamage(float damage)
     {
+        if (m_curHP <= 0)
+        {
+            return;
+        }
         m_curHP -= damage;
         if (m_curHP <= 0)
         {
@@ -307,7 +311,8 @@ public class Enemy : AIEntity
     }
     protected virtual void onGetDamaged()
     {
-        if (!m_ownHP)
+        // A dead enemy gets no new bar: clearThisActor has already despawned its own.
+        if (!m_ownHP && m_curHP > 0)
         {
             m_ownHP = true;
             m_hpInst = spawn("Effect", getPrefabHP(), transform.position).gameObject.GetComponent<EnemyHP>();
@@ -777,9 +782,8 @@ public class Enemy : AIEntity
 
         if (checkOutOfBounds())
         {
-            AIEntity ai = base.gameObject.GetComponent<AIEntity>();
-            ai.onDeactive();
-            onDespawn();
+            // Despawns the HP bar too, which init would otherwise drop.
+            clearThisActor();
         }
 
         if (SHOW_HP)

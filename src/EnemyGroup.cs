@@ -39,6 +39,7 @@ public class EnemyGroup : Enemy2
         // Five lane indices. Three random swaps shuffle them so a group of up to five children
         // lands in distinct lanes.
         int[] xi = {0, 1, 2, 3, 4};
+        bool isChallengeBoss = false;
         for (int i = 0; i < 3; i++)
         {
 			int m = UnityEngine.Random.Range(0, 5);
@@ -91,7 +92,7 @@ public class EnemyGroup : Enemy2
             		e.init();
                 	chd.position = new Vector3(leftBoundary + interval * 2 + (interval * 0.5f), topBoundary + 5.0f, chd.localPosition.z);
 		        	chd.localRotation = Quaternion.Euler(0, 180, 0);
-		        	GameDataCenter.getInstance().LastGroupIsChallengeBoss = true;
+		        	isChallengeBoss = true;
 				}
 				else 
 				{
@@ -104,8 +105,8 @@ public class EnemyGroup : Enemy2
             }
         }
         
-        // The flag is set by the previous boss group, so the pace only rises on the group after a
-        // boss, never on the boss group itself.
+        // The flag is set by the previous boss group and only after this check, so the pace rises
+        // on the group after a boss, never on the boss group itself.
         if (GameDataCenter.getInstance().LastGroupIsChallengeBoss)
         {
         	GameDataCenter.getInstance().LastGroupIsChallengeBoss = false;
@@ -125,6 +126,7 @@ public class EnemyGroup : Enemy2
 				}
 			}
 		}
+        GameDataCenter.getInstance().LastGroupIsChallengeBoss = isChallengeBoss;
         m_isActive = true;
     }
     

@@ -97,6 +97,7 @@ public class EnemySpawn : EnemySpawnBase
         	else 
         	{
         		m_bossWarningShowComplete = true;
+        		m_canShowBossWarning = false;
         		ResidentPrefabs.getInstance().HUD_BOSS_WARNING.SetActive(false);
 			}
 			return false;

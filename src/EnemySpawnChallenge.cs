@@ -68,6 +68,11 @@ public class EnemySpawnChallenge : EnemySpawnBase
     
     protected override bool onUpdateEnd ()
     {
+    	// A turn held back by the boss warning spawns nothing, so it leaves the alternation as it is.
+    	if (m_bossWarningStarted)
+    	{
+    		return true;
+    	}
     	if (QuickSpawnGreenLight)
     	{
     		// Alternates spawns while the light is on: normal, quick, normal, and so on. Each

@@ -45,13 +45,15 @@ public class Enemy_SA_Barrage : Enemy_SingleAttack
 	{
 		if (STYLE == 0) {
 			// Bullets sit BULLET_DISTANCE_INTERVAL to each side of the enemy, e.g. 1 unit apart
-			// from centre gives 2 units between them.
+			// from centre gives 2 units between them. Both must be in the pool before either is
+			// taken, or the first would be left active and never initialised.
+			if (USE_BULLET_POOL && m_bulletPool.Count < 2) {
+				return;
+			}
 			Transform bullet0 = spawnBullet(transform.position + Vector3.left * BULLET_DISTANCE_INTERVAL);
 			if (bullet0 == null) {
 				return;
 			}
-			// If this allocation fails, bullet0 is already taken from the pool and active but
-			// never initialised.
 			Transform bullet1 = spawnBullet(transform.position + Vector3.right * BULLET_DISTANCE_INTERVAL);
 			if (bullet1 == null) {
 				return;
@@ -71,8 +73,11 @@ public class Enemy_SA_Barrage : Enemy_SingleAttack
 		} 
 		else if (STYLE == 1)
 		{
-			// All three bullets must be allocated before any is set up, so an empty pool aborts
+			// All three bullets must be in the pool before any is taken, so a short pool aborts
 			// the whole fan.
+			if (USE_BULLET_POOL && m_bulletPool.Count < 3) {
+				return;
+			}
 			Transform bullet0 = spawnBullet(transform.position);
 			if (bullet0 == null) {
 				return;
@@ -89,9 +94,7 @@ public class Enemy_SA_Barrage : Enemy_SingleAttack
 			BulletEnemy bulletAI = bullet0.gameObject.GetComponent<BulletEnemy>();
 			bulletAI.init();
 			bulletAI.SPEED = 0.5f;
-			// The z of the enemy's position goes into the velocity vector, so the direction is
-			// only a pure 2D unit vector when z is 0.
-			bulletAI.setVelocity(new Vector3(x0, y0, transform.position.z));
+			bulletAI.setVelocity(new Vector3(x0, y0, 0));
 			updateBulletDirectionAndSpeed(bulletAI);
 			
 			bulletAI = bullet1.gameObject.GetComponent<BulletEnemy>();
@@ -103,7 +106,7 @@ public class Enemy_SA_Barrage : Enemy_SingleAttack
 			bulletAI = bullet2.gameObject.GetComponent<BulletEnemy>();
 			bulletAI.init();
 			bulletAI.SPEED = 0.5f;
-			bulletAI.setVelocity(new Vector3(x1, y1, transform.position.z));
+			bulletAI.setVelocity(new Vector3(x1, y1, 0));
 			updateBulletDirectionAndSpeed(bulletAI);
 		}
 

@@ -59,15 +59,18 @@ public class Enemy_SA_Potshoot : Enemy_SingleAttack
 		
 		BulletEnemy bulletAI = bullet.gameObject.GetComponent<BulletEnemy>();
 				
-		// randomAngle lies in [-ANGLE_RANGE/2, ANGLE_RANGE/2), e.g. -22.5 to 22.5 for 45. The
-		// rotation built from it is never applied to dir.
+		// randomAngle lies in [-ANGLE_RANGE/2, ANGLE_RANGE/2), e.g. -22.5 to 22.5 for 45, and turns
+		// dir by that much.
 		float randomAngle = Random.value * ANGLE_RANGE - ANGLE_RANGE * 0.5f;
 		Quaternion rotation = Quaternion.Euler(0, 0, randomAngle);
 		
-		// Aim is taken from the bullet's own position, so the side offset does not skew the shot.
-		m_aimingDir = SceneEngine_Play.getInstance ().getCurrentPlayer().transform.position - bullet.position;
+		// Dynamic aim is taken from the bullet's own position, so the side offset does not skew the
+		// shot; otherwise the aim taken at the rally point stays.
+		if (DYNAMIC_AIMING) {
+			m_aimingDir = SceneEngine_Play.getInstance ().getCurrentPlayer().transform.position - bullet.position;
+		}
 		
-		Vector3 dir = m_aimingDir.normalized;
+		Vector3 dir = rotation * m_aimingDir.normalized;
 		
 		bulletAI.init();
 		bulletAI.setVelocity (dir);

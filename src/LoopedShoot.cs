@@ -116,9 +116,9 @@ public class LoopedShoot
 		
 		if (PlaySFXOnFirstLoopBasis) 
 		{
-			// The sound plays once at the start of each burst, on the frame before the first shot
-			// fires, when the count is still full.
-			if (m_secondLoopTimesInst == m_secondLoopTimes) 
+			// The sound plays once a burst, on the frame its first shot fires, when the count is
+			// still full.
+			if (m_secondLoopTimesInst == m_secondLoopTimes && m_secondIntervalInst - Time.deltaTime <= 0) 
 			{
 		        AudioPlayer.getInstance().playSFX(m_owner.SHOOT_SFX, false);
 			}

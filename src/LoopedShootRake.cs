@@ -54,6 +54,9 @@ public class LoopedShootRake : LoopedShoot
     protected override Transform onShoot(int curIndex, int maxIndex)
     {
         Transform spawn = base.onShoot(curIndex, maxIndex);
+        // An empty bullet pool skips the shot.
+        if (spawn == null)
+            return null;
         BulletEnemy spawnBulletEnemy = spawn.gameObject.GetComponent<BulletEnemy>();
 
         if (StartingDirAsMiddleAngle)

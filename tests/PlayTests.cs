@@ -164,17 +164,21 @@ public class PlayTests
 	{
 		using (var g = Challenge()) {
 			var kinds = new HashSet<string>();
+			var all = new HashSet<string> { "Enemy", "Enemy_SingleAttack", "Enemy_SA_Potshoot", "Enemy_SA_Spiral", "Enemy_AirshipB" };
 			bool meteorites = false, bossLevel = false, shot = false;
+			int firstBossPhase = -1;	// the pace rises on the group after a boss, not on the boss
 			Play.getCurrentPlayer().GetComponent<Player>().giveInvincibleTime(1000f);
-			Until(g, 1500, () => {
+			Until(g, 3000, () => {
 				foreach (Enemy e in All<Enemy>()) if (!(e is EnemyGroup)) kinds.Add(e.GetType().Name);
+				if (firstBossPhase < 0 && All<Enemy_AirshipB>().Length > 0) firstBossPhase = Data.ChallengePhase;
 				meteorites |= All<Enemy_MeteoriteL_Challenge>().Length > 0;
 				shot |= All<BulletEnemy>().Any(b => !(b is Enemy_MeteoriteL_Challenge));
 				bossLevel |= Hud.PLAY_BOSS_WARNING_ROOT.activeInHierarchy && Hud.PLAY_LABEL_BOSS_LEVEL.text.StartsWith("Lv.");
-				return false;
+				return kinds.IsSupersetOf(all) && meteorites && shot && bossLevel;
 			});
-			Assert.Subset(kinds, new HashSet<string> { "Enemy", "Enemy_SingleAttack", "Enemy_SA_Potshoot", "Enemy_SA_Spiral", "Enemy_AirshipB" });
+			Assert.Subset(kinds, all);
 			Assert.True(meteorites && shot && bossLevel);
+			Assert.Equal(0, firstBossPhase);
 			Assert.True(Data.ChallengePhase > 0);
 			Assert.Empty(Engine.Errors);
 		}
@@ -184,20 +188,64 @@ public class PlayTests
 	public void ThePlayerKillsCollectsAndDiesIntoGameOver()
 	{
 		using (var g = Challenge()) {
-			bool drops = false, hpBar = false;
+			bool drops = false, hpBar = false, barOnDead = false;
+			var seen = new HashSet<Enemy>();
 			Assert.True(Until(g, 4000, () => {
 				drops |= All<BonusEntity>().Length > 0;
 				hpBar |= All<Enemy>().Any(e => e.SHOW_HP && e.gameObject.activeInHierarchy);
+				seen.UnionWith(All<Enemy>().Where(e => !(e is EnemyGroup)));
+				barOnDead |= seen.Any(e => e.getCurHP() <= 0 && !e.gameObject.activeSelf && HasBar(e));
 				return Play.PlayState == SceneEngine_Play.State.GAMEOVER;
 			}));
 			Assert.True(Data.PlayerCurrentHP <= 0);
 			Assert.True(Data.Kills > 0 && Data.Score >= Data.Kills * 10 && Data.CoinsCurLevel > 0);
 			Assert.True(drops && hpBar);
+			Assert.False(barOnDead);	// the killing hit spawns no bar on the dead enemy
 			int coins = Data.CoinsCurLevel;
 			g.Run("frames 130");
 			Assert.Equal(coins.ToString(), SceneEngine_ChallengeResult.getInstance().COINS.text);
 			Assert.Equal(5000 + coins, GameDataSerializer.L("Coins"));
 			Assert.Empty(Engine.Errors);
+		}
+	}
+
+	static bool HasBar(Enemy e) { return e.GetComponentsInChildren<EnemyHP>(true).Any(h => h.gameObject.activeSelf); }
+
+	[Fact]
+	public void AHitEnemyThatLeavesTheScreenTakesItsHpBarAlong()
+	{
+		using (var g = Challenge()) {
+			Player player = Play.getCurrentPlayer().GetComponent<Player>();
+			player.giveInvincibleTime(1000f);
+			Enemy hit = null;
+			Assert.True(Until(g, 600, () => (hit = All<Enemy>().FirstOrDefault(e => !(e is EnemyGroup) && e.getCurHP() > 0 && e.getCurHP() < e.MAX_HP)) != null));
+			player.switchOffShooting();
+			foreach (BulletPlayer b in All<BulletPlayer>()) b.gameObject.SetActive(false);	// and the bullets in flight are gone
+			Assert.True(HasBar(hit));
+			int kills = Data.Kills;
+			Assert.True(Until(g, 1500, () => !hit.gameObject.activeSelf));
+			Assert.Equal(kills, Data.Kills);	// it left, unhurt since
+			Assert.False(HasBar(hit));
+		}
+	}
+
+	[Fact]
+	public void TwoEffectsHittingInOneFrameKillAnEnemyOnce()
+	{
+		using (var g = Challenge()) {
+			Player player = Play.getCurrentPlayer().GetComponent<Player>();
+			player.giveInvincibleTime(1000f);
+			player.switchOffShooting();
+			Enemy[] near = null;	// within the lightning's reach of the player, under the fireball's damage
+			Assert.True(Until(g, 1500, () => (near = All<Enemy>().Where(e => !(e is EnemyGroup) && e.getCurHP() <= 30f
+				&& e.transform.position.y < -8f && e.transform.position.y > Play.SCREEN_RIGHT_BOTTOM.position.y).ToArray()).Length > 0));
+			Enemy[] alive = All<Enemy>().Where(e => !(e is EnemyGroup)).ToArray();
+			int kills = Data.Kills;
+			Play.startEffect(SceneEngine_Play.EFFECT_FIREBALL);
+			Play.startEffect(SceneEngine_Play.EFFECT_LIGHTNING);
+			g.Run("frames 1");
+			Assert.All(near, e => Assert.False(e.gameObject.activeSelf));
+			Assert.Equal(alive.Count(e => !e.gameObject.activeSelf && e.getCurHP() <= 0), Data.Kills - kills);
 		}
 	}
 
