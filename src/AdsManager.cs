@@ -63,8 +63,8 @@ public class AdsManager : MonoBehaviour, DialogMgr.EventListener
 	public void showAd(string eventOnComplete)
 	{
         m_eventOnComplete = eventOnComplete;
-		showAdImp();
 		m_leftRetryTimes = 2;
+		showAdImp();
 	}
 
     public void onWatchAd1()
@@ -205,8 +205,8 @@ public class AdsManager : MonoBehaviour, DialogMgr.EventListener
 
                 if (m_leftRetryTimes > 0)
                 {
-                    showAdImp();
                     m_leftRetryTimes--;
+                    showAdImp();
                 }
                 break;
         }

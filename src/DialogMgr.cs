@@ -217,7 +217,8 @@ public class DialogMgr : MonoBehaviour {
             dlg.handleEvent(eventName, param);
         }
         // Locks the lists so add/remove calls made from inside handleEvent are deferred until
-        // iteration ends.
+        // iteration ends; a broadcast made from inside another leaves them to the outer one.
+        bool outerLocked = m_eventListenersLocked;
         m_eventListenersLocked = true;
         if (m_eventListeners.ContainsKey(eventName)) {
             foreach (DialogMgr.EventListener listener in m_eventListeners[eventName]) {
@@ -227,7 +228,10 @@ public class DialogMgr : MonoBehaviour {
         // Pending adds run before pending removes, so an add and a remove queued in the same
         // broadcast leave the listener removed; event removals run last and drop even listeners
         // just added.
-        m_eventListenersLocked = false;
+        m_eventListenersLocked = outerLocked;
+        if (outerLocked) {
+            return;
+        }
 
         // Handle listener add/remove
         for (int i = 0; i < m_listenerAddPendingList.Count; ++i) {

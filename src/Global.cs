@@ -171,6 +171,7 @@ public class Global : MonoBehaviour, DialogMgr.EventListener {
 		EaseOutFXIgnore = showImmediately;
 		if (!GooglePlay.IsBillingSupported) {
 			alertWithKey("IAB_BILLING_NOT_SUPPORTED");
+			EaseOutFXIgnore = false;
 			return;
 		}
 		EaseOutFXIgnore = false;

@@ -128,6 +128,9 @@ public class PopupDialog_GearEnchant : PopupDialog {
             form.AddField("idx", index);
         }
 
+        // The reply applies to the row and price sent, even if another row is selected meanwhile.
+        int enchantIndex = m_enchantIndex;
+        int reqCoins = m_reqCoins;
         WWWMgr.getInstance().baseRequest("http://203.0.113.10/ff/api_gear_enchant.php", form, delegate(string response)
         {
             string[] seg = response.Split('|');
@@ -135,14 +138,14 @@ public class PopupDialog_GearEnchant : PopupDialog {
             {
                 // The server only reports success, so the new level is applied locally and
                 // mirrored into the gear data.
-                m_curLevels[m_enchantIndex]++;
-                m_inst.m_data["m" + m_enchantIndex] = m_curLevels[m_enchantIndex];
-                updateItemDesc(m_enchantIndex, m_curLevels[m_enchantIndex]);
+                m_curLevels[enchantIndex]++;
+                m_inst.m_data["m" + enchantIndex] = m_curLevels[enchantIndex];
+                updateItemDesc(enchantIndex, m_curLevels[enchantIndex]);
 
                 // During the tutorial the enchant costs nothing locally.
                 if(!TutorialMgr.getInstance().isActive())
                 {
-                    GameDataSerializer.UC(-m_reqCoins);
+                    GameDataSerializer.UC(-reqCoins);
                     updateCoins();
                 }
 
@@ -163,7 +166,7 @@ public class PopupDialog_GearEnchant : PopupDialog {
                 // Passing the new level minus one makes getItemDesc read the bonus of the level
                 // just reached, without the colour prefix. For example, slot 0 going from 0 to 1
                 // reads "e_1_1".
-                string msg = getItemDesc(m_enchantIndex, m_curLevels[m_enchantIndex] - 1, false);
+                string msg = getItemDesc(enchantIndex, m_curLevels[enchantIndex] - 1, false);
                 ScreenMessageMgr.getInstance().showMessage(msg);
                 AudioPlayer.getInstance().playSFX(AudioPlayer.getInstance().SFX_GEAR_ENCHANT, false);
             }

@@ -155,9 +155,10 @@ public class PopupDialog_GearFuse : PopupDialog {
             }
         }
 
-        // With fewer than six candidates nothing stays selected and the fuse button is hidden.
+        // With fewer than six candidates the slots are emptied, nothing stays selected and the fuse
+        // button is hidden.
         if(this.m_selectedList.Count < FUSED_COUNT) {
-            m_selectedList.Clear();
+            resetFused();
             Global.getInstance().alertWithKey("FUSE_FAIL_TIP");
             this.BUTTON_FUSE.SetActive(false);
             return;

@@ -105,8 +105,8 @@ public class TutorialMgr : MonoBehaviour, DialogMgr.EventListener
     }
 
     /// <summary>
-    /// Advances the tutorial dialog. When no page is left it broadcasts the end event and clears
-    /// the shown text.
+    /// Advances the tutorial dialog. When no page is left it clears the shown text and broadcasts
+    /// the end event, so a dialog opened on that event keeps its first page.
     /// </summary>
     public void onClickDialog()
     {
@@ -114,8 +114,8 @@ public class TutorialMgr : MonoBehaviour, DialogMgr.EventListener
         {
             if (!m_pagedDialog.gotoNextPage())
             {
-                DialogMgr.getInstance().broadcastEvent("tut_dialog_end");
                 ResidentPrefabs.getInstance().HUD_TUTORIAL_WORDS.text = string.Empty;
+                DialogMgr.getInstance().broadcastEvent("tut_dialog_end");
             }
         }
     }
