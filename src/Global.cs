@@ -235,7 +235,7 @@ public class Global : MonoBehaviour, DialogMgr.EventListener {
 			pref.DIAMOND2COIN_LABEL_TIP.text = Locale.getString("DIAMOND2COIN_TIP");
 			pref.DIAMOND2COIN_LABEL_USE.text = Locale.getString("DIAMOND2COIN_USE");
 			pref.DIAMOND2COIN_LABEL_GET.text = Locale.getString("DIAMOND2COIN_GET");
-			pref.DIAMOND2COIN_LABEL_LUCKY_DRAW.text = string.Format(Locale.getString("DIAMOND2COIN_LUCKY_DRAW"), SCENE_CHALLENGE_PLAY);
+			pref.DIAMOND2COIN_LABEL_LUCKY_DRAW.text = string.Format(Locale.getString("DIAMOND2COIN_LUCKY_DRAW"), 10);
 			pref.DIAMOND2COIN_LABEL_EXCHANGE.text = Locale.getString("DIAMOND2COIN_EXCHANGE");
 			pref.DIAMOND2COIN_LABEL_DIAMOND_NUM_UPPER.text = GameDataCenter.LUCKY_DRAW_DIAMONDS.ToString();
 			pref.DIAMOND2COIN_LABEL_COIN_NUM_UPPER.text = GameDataCenter.LUCKY_DRAW_COINS.ToString();
@@ -292,8 +292,7 @@ public class Global : MonoBehaviour, DialogMgr.EventListener {
 		if (EaseOutFXIgnore)
 			return;
 		subject.localScale = srcScale;
-		TweenParms ease = null;
-		ease = new TweenParms().Prop("localScale", destScale).Prop("ignoretimescale", true).Ease(EaseType.EaseOutBack);
+		TweenParms ease = new TweenParms().Prop("localScale", destScale).Prop("ignoretimescale", true).Ease(EaseType.EaseOutBack);
 		HOTween.To(subject, .4f, ease);
 		AudioPlayer.getInstance().playSFX(AudioPlayer.getInstance().SFX_OPEN_DIALOG);
 	}
