@@ -303,9 +303,8 @@ public class DialogMgr : MonoBehaviour {
 
     // Helper method ------------------
     private GameObject instantiatePrefabDialog(string name) {
-        GameObject d = Object.Instantiate(Resources.Load("Prefab/HUD/Common/AlertDialog", typeof(GameObject)),
-                                          Vector3.zero, Quaternion.identity) as GameObject;
-        return d;
+        return Object.Instantiate(Resources.Load("Prefab/HUD/Common/AlertDialog", typeof(GameObject)),
+                                  Vector3.zero, Quaternion.identity) as GameObject;
     }
 
 }
