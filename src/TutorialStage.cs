@@ -60,19 +60,19 @@ public class TutorialStage
     private SceneEngine getCurrentSceneEngine()
     {
         int scene = Global.getInstance().CurrentScene;
-        if (scene == 6/*level sel*/)
+        if (scene == (int)Scene.scn_level_sel)
         {
             return SceneEngine_LevelSelection.getInstance();
         }
-        else if (scene == 9/*challenge sel*/)
+        else if (scene == (int)Scene.scn_challenge_select)
         {
             return SceneEngine_ChallengeSelection.getInstance();
         }
-        else if (scene == 11/*challenge res*/)
+        else if (scene == (int)Scene.scn_challenge_result)
         {
             return SceneEngine_ChallengeResult.getInstance();
         }
-        else if (scene == 4/* Player Sel*/)
+        else if (scene == (int)Scene.scn_player_sel)
         {
             return SceneEngine_PlayerSelection.getInstance();
         }
