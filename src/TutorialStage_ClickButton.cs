@@ -15,8 +15,8 @@ public class TutorialStage_ClickButton : TutorialStage
 
         // The arrow bobs between 100 and 75 units above the panel's local position, plus any
         // per-stage offset.
-        TutorialMgr.getInstance().TUTORIAL_TWEEN_POSITION.from = (factoryPanel()).cachedTransform.localPosition + new Vector3(0f, 100f, 0f) + m_arrowOffset;
-        TutorialMgr.getInstance().TUTORIAL_TWEEN_POSITION.to = (factoryPanel()).cachedTransform.localPosition + new Vector3(0f, 75f, 0f) + m_arrowOffset;
+        TutorialMgr.getInstance().TUTORIAL_TWEEN_POSITION.from = factoryPanel().cachedTransform.localPosition + new Vector3(0f, 100f, 0f) + m_arrowOffset;
+        TutorialMgr.getInstance().TUTORIAL_TWEEN_POSITION.to = factoryPanel().cachedTransform.localPosition + new Vector3(0f, 75f, 0f) + m_arrowOffset;
 
         ResidentPrefabs.getInstance().HUD_TUTORIAL_ROOT2.SetActive(true);
         // The original depth is saved so release can restore it. Calling init twice without
