@@ -227,8 +227,8 @@ public class TutorialMgr : MonoBehaviour, DialogMgr.EventListener
         m_completeState = data;
 
         DialogMgr dmgr = DialogMgr.getInstance();
-        // Removing before adding keeps a second init from registering the same events again. This
-        // assumes removeEvent drops listeners for that name.
+        // Removing before adding keeps a second init from registering the same events again.
+        // removeEvent drops every listener for that name.
         dmgr.removeEvent("tut_interest_challenge_result");
         dmgr.removeEvent("tut_interest_level_up");
         dmgr.removeEvent("tut_suite_complete");

@@ -5,7 +5,7 @@ using HOTween = Holoville.HOTween.HOTween;
 
 public class TutorialStage_2_14 : TutorialStage_ClickButton {
 	public override void init() {
-		// Must be set before base.init, which presumably places the arrow; 140 units raises it
+		// Must be set before base.init, which places the arrow; 140 units raises it
 		// above the button.
 		m_arrowOffset = new Vector3(0, 140f, 0);
 		base.init();
