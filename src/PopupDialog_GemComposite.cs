@@ -177,7 +177,7 @@ public class PopupDialog_GemComposite : PopupDialog
 	
 	private void onClickGem(int index)
 	{
-		PopupDialog_GemCompositeList dialog = DialogMgr.getInstance().pushDialog("GemCompositeList") as PopupDialog_GemCompositeList;
+		DialogMgr.getInstance().pushDialog("GemCompositeList");
 		// TUTORIAL
         DialogMgr.getInstance().broadcastEvent("tut_gems_open_comp_list");
 	}

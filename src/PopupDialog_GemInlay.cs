@@ -209,7 +209,7 @@ public class PopupDialog_GemInlay : PopupDialog_GearCommon
             dialog.WoreIndex = WoreIndex;
             dialog.FairyIndex = FairyIndex;
 		} else {
-			PopupDialog_GemFilter dialog = DialogMgr.getInstance().pushDialog("GemFilter") as PopupDialog_GemFilter;
+			DialogMgr.getInstance().pushDialog("GemFilter");
 		}
 	}
 	
