@@ -83,11 +83,11 @@ public class BagRowListItem : MonoBehaviour
             
             // check count
             if (index == Inventory.getInstance().CellCount) {
-                int count = GameDataSerializer.L("Coins");
-                int b_c_c = (int)GameDataCenter.D["b_c_c"];
+                int coins = GameDataSerializer.L("Coins");
+                int cellPrice = (int)GameDataCenter.D["b_c_c"];
 
                 // check coin count
-                if (count < b_c_c) {
+                if (coins < cellPrice) {
 
                     Global.getInstance().openDiamonds2CoinsDialog();
 
@@ -101,7 +101,7 @@ public class BagRowListItem : MonoBehaviour
                                 PlayerPrefs.SetInt("buy_bag_cell_prompt", 1);
                         });
 
-                        Global.getInstance().confirm(0, b_c_c,
+                        Global.getInstance().confirm(0, cellPrice,
                                                      () => {
                                                      onRequest();
                                                      });
