@@ -59,11 +59,11 @@ public class PopupDialog_GemFilter : PopupDialog
 		m_items.Add(obj);
 
 		GemRowListItem item = obj.GetComponent<GemRowListItem>();
-		int b = row * CELLS_PER_ROW;
+		int first = row * CELLS_PER_ROW;
 		item.setItems(row,
-		              gems[b],
-					  b + 1 < gems.Count? gems[b + 1] : null,
-					  b + 2 < gems.Count? gems[b + 2] : null,
-					  b + 3 < gems.Count? gems[b + 3] : null);
+		              gems[first],
+					  first + 1 < gems.Count? gems[first + 1] : null,
+					  first + 2 < gems.Count? gems[first + 2] : null,
+					  first + 3 < gems.Count? gems[first + 3] : null);
 	}
 }
