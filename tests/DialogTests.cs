@@ -1,4 +1,4 @@
-// Issue 6: the bag, item, gear, gem and mail dialogs as a player drives them, against the stand-in server's bag
+// The bag, item, gear, gem and mail dialogs as a player drives them, against the stand-in server's bag
 // (gears 0..7 with gear 0 qa 3 and 2 holes, 6 x gem 14, gem 15, specials 1, 6, 9, then a qa 5 gear).
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Issue 4: payment dialog, Google Play and App Store purchases (unpaid), the credited path.
+// The payment dialog, Google Play and App Store purchases (unpaid), the credited path.
 using Prime31;
 using UnityEngine;
 using Xunit;

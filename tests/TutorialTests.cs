@@ -1,4 +1,4 @@
-// The tutorial (issue 8): chapters started by the scene engines, paged dialogs, the screens' buttons
+// The tutorial: chapters started by the scene engines, paged dialogs, the screens' buttons
 // ending click stages, stages waiting for their scene, uploads, and the tutorial flags.
 using UnityEngine;
 using Xunit;
