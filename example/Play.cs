@@ -1,5 +1,5 @@
 // The play scenes (10: challenge, 3: stage): bounds, camera, the two players, the pools and the spawners,
-// whose groups hold the first commit's enemy classes, bosses included.
+// whose groups hold the game's enemy classes, bosses included.
 using System;
 using System.Collections.Generic;
 using PathologicalGames;

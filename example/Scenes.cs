@@ -16,7 +16,7 @@ namespace GameHost
 		static readonly string[] ENGINES = {
 			"2:SceneEngine_MainMenu", "8:SceneEngine_Loading", "6:SceneEngine_LevelSelection", "9:SceneEngine_ChallengeSelection",
 			"10:SceneEngine_Challenge", "11:SceneEngine_ChallengeResult", "4:SceneEngine_PlayerSelection",
-			"3:SceneEngine_Challenge",	// a stage (EnemySpawn): the first commit's enemies read the challenge engine
+			"3:SceneEngine_Challenge",	// a stage (EnemySpawn): the game's enemies read the challenge engine
 			"7:SceneEngine_ChallengeSelection",	// the shop: the challenge selection's consumables shop (Gamemode.SHOP)
 			"12:TestScript",	// the paged-dialog test scene (no game scene loads it)
 		};
