@@ -445,8 +445,7 @@ public class PlayTests
 			Transform bar = GameObject.Find("/SceneEngine_Challenge").transform.Find("MESSAGE_BAR");
 			UITexture tex = Object.FindObjectOfType<ScrollingBG>().GetComponent<UITexture>();
 			float d = BackgroundCtrl.getInstance().getMovingDistance(), x = bar.localPosition.x, v = tex.uvRect.y;
-			bool fired = Until(g, 100, () => Object.FindObjectOfType<Fireworks>().GetComponent<ParticleSystem>().isPlaying);
-			Assert.True(fired);
+			Assert.True(Until(g, 100, () => Object.FindObjectOfType<Fireworks>().GetComponent<ParticleSystem>().isPlaying));
 			Assert.True(BackgroundCtrl.getInstance().getMovingDistance() > d);
 			Assert.True(bar.localPosition.x < x);
 			Assert.NotEqual(v, tex.uvRect.y);
