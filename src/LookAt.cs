@@ -12,12 +12,12 @@ public class LookAt
 	
 	private Transform m_observer;
 	private Transform m_target;
-	private Vector3 m_target2;
+	private Vector3 m_targetPos;
 	private Vector3 m_velocityDir = Vector3.down;
 	private Vector3 m_lookAtDir = Vector3.down;
 	
 	/// <summary>
-	/// The transform target takes precedence; m_target2 is used only when m_target is null.
+	/// The transform target takes precedence; m_targetPos is used only when m_target is null.
 	/// </summary>
 	public void init(Transform observer, Transform target, float directionTweenFactor, bool correctDirectionImmediately)
 	{
@@ -33,7 +33,7 @@ public class LookAt
 	public void init(Transform observer, Vector3 target, float directionTweenFactor, bool correctDirectionImmediately)
 	{
 		m_observer = observer;
-		m_target2 = target;
+		m_targetPos = target;
 		
 		m_directionTweenFactor = directionTweenFactor;
 		m_correctDirectionImmediately = correctDirectionImmediately;
@@ -66,7 +66,7 @@ public class LookAt
 	
 	public void update()
 	{
-		Vector3 dir = (m_target != null ? m_target.position : m_target2) - m_observer.position;
+		Vector3 dir = (m_target != null ? m_target.position : m_targetPos) - m_observer.position;
 
 		if (m_correctDirectionImmediately) 
 		{
