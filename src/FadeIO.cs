@@ -6,7 +6,7 @@ using System.Collections.Generic;
 public class FadeIO {
 	private Tweener m_tweener;
 	private List<Renderer> m_targets = new List<Renderer>();
-	private List<tk2dSpriteAnimator> m_targets2 = new List<tk2dSpriteAnimator>();
+	private List<tk2dSpriteAnimator> m_spriteTargets = new List<tk2dSpriteAnimator>();
 
 	public bool m_completed;
 	public float m_alpha;
@@ -42,7 +42,7 @@ public class FadeIO {
 	public void clearTargets()
 	{
 		m_targets.Clear ();
-		m_targets2.Clear ();
+		m_spriteTargets.Clear ();
 	}
 	
 	public void addTarget(Renderer target)
@@ -51,7 +51,7 @@ public class FadeIO {
 	}	
 	public void addTarget(tk2dSpriteAnimator target)
 	{
-		m_targets2.Add (target);
+		m_spriteTargets.Add (target);
 	}
 	
 	public void removeTarget(Renderer target)
@@ -81,9 +81,9 @@ public class FadeIO {
 	
 	public void removeTarget(tk2dSpriteAnimator target)
 	{
-		for (int i = 0; i < m_targets2.Count; ++i) {
-			if (m_targets2[i] == target) {
-				m_targets2.RemoveAt (i);
+		for (int i = 0; i < m_spriteTargets.Count; ++i) {
+			if (m_spriteTargets[i] == target) {
+				m_spriteTargets.RemoveAt (i);
 				break;
 			}
 		}
@@ -96,10 +96,10 @@ public class FadeIO {
 			col.a = m_alpha;
 			m_targets[i].material.SetColor("_ModulateColor", col);
 		}
-		for (int i = 0; i < m_targets2.Count; ++i) {
-			Color col = m_targets2[i].Sprite.color;
+		for (int i = 0; i < m_spriteTargets.Count; ++i) {
+			Color col = m_spriteTargets[i].Sprite.color;
 			col.a = m_alpha;
-			m_targets2[i].Sprite.color = col;
+			m_spriteTargets[i].Sprite.color = col;
 		}
 	}
 }
