@@ -57,12 +57,12 @@ public class PlayerB : Player
         }
     }
 
-    private Transform allocateBullet(int a, Vector3 offset)
+    private Transform allocateBullet(int velocityIndex, Vector3 offset)
     {
         Vector3[] velocities = { Vector3.up, m_bulletVelocityL, m_bulletVelocityR, m_bulletVelocityL2, m_bulletVelocityR2 };
         Transform child = spawn("PlayerWeapon", PLAYER_BULLET_B, transform.position + offset + Vector3.up * 3.0f);
         BulletPlayer bulletPlayer = child.gameObject.GetComponent<BulletPlayer>();
-        bulletPlayer.setVelocity(velocities[a]);
+        bulletPlayer.setVelocity(velocities[velocityIndex]);
         bulletPlayer.setSpeed(2.0f);
         bulletPlayer.DAMAGE = AttributeManager.FA(0);
         bulletPlayer.IsHit = false;
