@@ -239,49 +239,49 @@ public class ConsumableListPanel : MonoBehaviour, DialogMgr.EventListener {
         for (int i = 0; i < num_slowdown; ++i)
         {
             // Stops the whole fill as soon as the cap is hit, so later kinds get no slots at all.
-            if (!addItem(items, 1))
+            if (!addItem(items, SceneEngine_Play.EFFECT_SLOWDOWN))
                 return;
         }
 
         for (int i = 0; i < num_magnet; ++i)
         {
-            if (!addItem(items, 0))
+            if (!addItem(items, SceneEngine_Play.EFFECT_MAGNET))
                 return;
         }
 
         for (int i = 0; i < num_rush; ++i)
         {
-            if (!addItem(items, 2))
+            if (!addItem(items, SceneEngine_Play.EFFECT_RUSH))
                 return;
         }
 
         for (int i = 0; i < num_powerstar; ++i)
         {
-            if (!addItem(items, 3))
+            if (!addItem(items, SceneEngine_Play.EFFECT_POWER_STAR))
                 return;
         }
 
         for (int i = 0; i < num_coins2x; ++i)
         {
-            if (!addItem(items, 4))
+            if (!addItem(items, SceneEngine_Play.EFFECT_DOUBLE_COINS))
                 return;
         }
 
         for (int i = 0; i < num_points2x; ++i)
         {
-            if (!addItem(items, 5))
+            if (!addItem(items, SceneEngine_Play.EFFECT_DOUBLE_SCORE))
                 return;
         }
 
         for (int i = 0; i < num_lightning; ++i)
         {
-            if (!addItem(items, 6))
+            if (!addItem(items, SceneEngine_Play.EFFECT_LIGHTNING))
                 return;
         }
 
         for (int i = 0; i < num_fireball; ++i)
         {
-            if (!addItem(items, 7))
+            if (!addItem(items, SceneEngine_Play.EFFECT_FIREBALL))
                 return;
         }
     }
