@@ -46,8 +46,8 @@ public class EnergyManager
 				
 				Inventory.getInstance().deserializeGeneratedSpecials(tokens[4], tokens[5]);
 				
-				Global.getInstance().setLoadingContext(this.m_scene, 10, true, delay);
-				Application.LoadLevelAdditive(8);
+				Global.getInstance().setLoadingContext(this.m_scene, Global.SCENE_CHALLENGE_PLAY, true, delay);
+				Application.LoadLevelAdditive(Global.SCENE_LOADING);
 			}
 			else
 			{

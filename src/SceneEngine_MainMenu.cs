@@ -35,8 +35,8 @@ public class SceneEngine_MainMenu : SceneEngine
 	{
         if (m_gameEnabled)
         {
-            Global.getInstance().setLoadingContext(this, 6, false, 1.0f);
-            Application.LoadLevelAdditive(8);
+            Global.getInstance().setLoadingContext(this, Global.SCENE_LEADERBOARD, false, 1.0f);
+            Application.LoadLevelAdditive(Global.SCENE_LOADING);
             AudioPlayer.getInstance().playVoiceMisc(UnityEngine.Random.Range(1, 5));
         }
         else
