@@ -4,7 +4,7 @@ using LitJson;
 
 public class SceneEngine_MainMenu : SceneEngine
 {
-    private static SceneEngine_MainMenu ss = null;
+    private static SceneEngine_MainMenu s_singleton = null;
 	private bool m_gameEnabled;
 	
 	public SceneEngine_MainMenu()
@@ -201,7 +201,7 @@ public class SceneEngine_MainMenu : SceneEngine
 	protected override void onStart()
 	{
 		base.onStart();
-        ss = this;
+        s_singleton = this;
 		ResidentPrefabs.getInstance().HUD_MAIN_MENU_FOREGROUND.SetActive(true);
 		ResidentPrefabs.getInstance().HUD_MAIN_MENU.SetActive(true);
 		ResidentPrefabs.getInstance().HUD_MAIN_MENU_COPYRIGHT.text = String.Format(Locale.getString("COPYRIGHT_INFO"), "1.4");
@@ -232,6 +232,6 @@ public class SceneEngine_MainMenu : SceneEngine
 
     public static SceneEngine_MainMenu getInstance()
     {
-        return ss;
+        return s_singleton;
     }
 }
