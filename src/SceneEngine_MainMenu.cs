@@ -137,7 +137,7 @@ public class SceneEngine_MainMenu : SceneEngine
 			if (!String.IsNullOrEmpty(values[10]))
 				Global.getInstance().alert(values[10]);
                 
-			GameDataCenter.getInstance().CanCheckin = (Convert.ToInt32(values[11]) > 0 ? true : false);
+			GameDataCenter.getInstance().CanCheckin = Convert.ToInt32(values[11]) > 0;
             GameDataCenter.D = JsonMapper.ToObject(values[13]);
 			AttributeManager.getInstance().deserializeData(values[12]);
             AttributeManager.getInstance().Skills = JsonMapper.ToObject(values[14]);
