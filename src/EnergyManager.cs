@@ -206,8 +206,8 @@ public class EnergyManager
 		}
 		
 		string prefix = energy > (int)GameDataCenter.D["engy_max"]
-			? "[" + "3da5d8" + "]" + energy + "[-][" + "ff0000" + "]" + "/"
-			: "[" + "ff0000" + "]" + energy + "/";
+			? "[3da5d8]" + energy + "[-][ff0000]/"
+			: "[ff0000]" + energy + "/";
 		
 		UILabel[] displayers = new UILabel[]
 		{
