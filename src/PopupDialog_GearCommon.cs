@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using LitJson;
 
 /// <summary>
-/// Shows a gear. Gear data keys read here beyond SERVER.md: "h" the hole count (absent: 0); gems fill g0.. with no gap.
+/// Shows a gear. In the gear data "h" holds the hole count (absent: 0), and the gems fill g0, g1, .. in order, none skipped.
 /// </summary>
 public class PopupDialog_GearCommon : PopupDialog
 {
