@@ -265,7 +265,7 @@ public class PopupDialog_GearFuse : PopupDialog {
                 int level = Convert.ToInt32(seg[1]);
                 this.m_inst.m_data["exp"] = Convert.ToInt32(seg[2]);
                 this.m_inst.m_data["fl"] = Convert.ToInt32(seg[3]);
-                bool delete = Convert.ToInt32(seg[4]) == 0? false : true;
+                bool delete = Convert.ToInt32(seg[4]) != 0;
 
                 // When the second field is 1, the target's display is redrawn from the updated
                 // data and the fuse sound plays.
