@@ -191,8 +191,8 @@ public class PopupDialog_GearEnchant : PopupDialog {
                 return;
             }
 
-            int C = GameDataSerializer.L("Coins");
-            if(C < m_reqCoins)
+            int coins = GameDataSerializer.L("Coins");
+            if(coins < m_reqCoins)
             {
                 Global.getInstance().openDiamonds2CoinsDialog();
                 return;

@@ -323,10 +323,10 @@ public class PopupDialog_GearFuse : PopupDialog {
      * Fuse the selected gears into the current one.
      */
     public void onClickFuse() {
-        int C = GameDataSerializer.L("Coins");
+        int coins = GameDataSerializer.L("Coins");
         // The coin check is skipped during the tutorial. The button is only active once six gears
         // are selected.
-        if(!TutorialMgr.getInstance().isActive() && C < m_reqCoins) {
+        if(!TutorialMgr.getInstance().isActive() && coins < m_reqCoins) {
             Global.getInstance().openDiamonds2CoinsDialog();
             return;
         }
