@@ -436,9 +436,9 @@ public class PopupDialog_GearFuse : PopupDialog {
     private void openGearSelectionDialog() {
         // The copy keeps the target out of m_selectedList while still passing it to the dialog.
         // The dictionary Add throws if the target is already selected.
-        Dictionary<int, SpecialInstance> temp = new Dictionary<int, SpecialInstance>(this.m_selectedList);
-        temp.Add(this.m_inst.m_index, this.m_inst);
-        DialogMgr.getInstance().pushDialog("GearsSelection", 0, temp);
+        Dictionary<int, SpecialInstance> excluded = new Dictionary<int, SpecialInstance>(this.m_selectedList);
+        excluded.Add(this.m_inst.m_index, this.m_inst);
+        DialogMgr.getInstance().pushDialog("GearsSelection", 0, excluded);
     }
 
     /**
