@@ -334,7 +334,7 @@ public class PopupDialog_GearWash : PopupDialog_GearCommon
 			// new attribute
 			attribute = (int)m_inst.m_data["a" + i] + 1;
 			int value = (int)(double)m_inst.m_data["v" + i];
-            string message = "" + Locale.getString("ATTRIBUTE_NAME_" + attribute) + " +" + value;
+            string message = Locale.getString("ATTRIBUTE_NAME_" + attribute) + " +" + value;
             ScreenMessageMgr.getInstance().showMessage(message);
 		}
 	}
