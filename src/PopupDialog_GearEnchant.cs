@@ -303,8 +303,6 @@ public class PopupDialog_GearEnchant : PopupDialog {
 
         if(lv >= 0 && lv <= 2)
         {
-            // Unboxing with (long) needs the table value stored as a long. An int-boxed entry
-            // would throw here.
             float v = (long)GameDataCenter.D["e_" + (index + 1) + "_" + (lv + 1)];
 
             return (showNextPrefix? prefix + " " : string.Empty) + Locale.getString("ENCHANT_NAME_" + (index + 1)) + " +" + v + "%";
