@@ -195,14 +195,13 @@ public class Enemy_AirshipB : Enemy_SA_Potshoot
         // shot
         else if (m_state2 == State2.SHOOT)
         {
-        	bool flag = UnityEngine.Random.Range(0, 2) == 0;
-    		if (flag)
+    		if (UnityEngine.Random.Range(0, 2) == 0)
         	{
 	        	for (int i = 0; i < 3; i++)
 	        	{
 	        		Transform b = allocateBullet(false);
 	        		// Aims at lanes 0, 2 and 4 at the player spawn height.
-	        		Vector3 v = new Vector3(m_left + m_interval * (i + i) + (m_interval * 0.5f), SceneEngine_Play.getInstance().PLAYER_SPAWN_POINT.position.y, SceneEngine_Play.getInstance().getCurrentPlayer().transform.position.z);
+	        		Vector3 v = new Vector3(m_left + m_interval * 2 * i + (m_interval * 0.5f), SceneEngine_Play.getInstance().PLAYER_SPAWN_POINT.position.y, SceneEngine_Play.getInstance().getCurrentPlayer().transform.position.z);
 		        	updateBulletVelocity(b, v);
 	        	}	
 			}
