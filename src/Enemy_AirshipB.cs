@@ -147,9 +147,9 @@ public class Enemy_AirshipB : Enemy_SA_Potshoot
 		// The extra gear count scales with boss level over player level, capped at boss_drop_a.
 		// Minus one accounts for the gear already dropped above. For example, cap 3, boss level
 		// 10, player level 20 gives min(3, 1) - 1 = 0 extra.
-		int num = Mathf.Min((int) GameDataCenter.D["boss_drop_a"], LV * (int) GameDataCenter.D["boss_drop_a"] / lv);
-		num -= 1;
-		for (int i = 0; i < num; i++)
+		int extraGearCount = Mathf.Min((int) GameDataCenter.D["boss_drop_a"], LV * (int) GameDataCenter.D["boss_drop_a"] / lv);
+		extraGearCount -= 1;
+		for (int i = 0; i < extraGearCount; i++)
 		{
 			gearId = Inventory.getInstance().BossGearDrop;
 			onSpawnSpecial(-1, gearId);
