@@ -88,10 +88,10 @@ public class Enemy_AirshipB : Enemy_SA_Potshoot
     	SceneEngine_Play scene = SceneEngine_Play.getInstance();
     	
     	// The increment happens on spawn, so the first boss gets spawnCounter 1 and level 1.
-    	int spawnCounter = attributeManager.BossSpawnCounter = attributeManager.BossSpawnCounter + 1;
-    	int multipleBosses = scene.BossCount;
+    	int spawnCounter = ++attributeManager.BossSpawnCounter;
+    	int bossCount = scene.BossCount;
     	LV = 0;
-    	if (spawnCounter >= multipleBosses)
+    	if (spawnCounter >= bossCount)
         {
             LV = 35; // last bosses should have same level
         }
@@ -99,7 +99,7 @@ public class Enemy_AirshipB : Enemy_SA_Potshoot
         {
             // Levels spread linearly from 1 to 35 across the bosses; every boss from the last one
             // onward is level 35.
-            LV = (spawnCounter - 1) * (endLevel() - startLevel()) / multipleBosses + startLevel();
+            LV = (spawnCounter - 1) * (endLevel() - startLevel()) / bossCount + startLevel();
         }
 		
         MAX_HP = attributeManager.getBossHP(LV);
