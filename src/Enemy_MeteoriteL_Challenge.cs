@@ -53,7 +53,7 @@ public class Enemy_MeteoriteL_Challenge : BulletEnemy
 
 		// Records whether the meteorite was above the screen before this move, so the warning SFX
 		// plays only on the frame it crosses the top edge.
-		bool hasPlayWarningSfx = transform.position.y > SceneEngine_Play.getInstance().SCREEN_LEFT_TOP.position.y;
+		bool wasAboveScreen = transform.position.y > SceneEngine_Play.getInstance().SCREEN_LEFT_TOP.position.y;
 		transform.position = getNextPos();
 		
 		if (transform.position.y > SceneEngine_Play.getInstance().SCREEN_LEFT_TOP.position.y)
@@ -90,7 +90,7 @@ public class Enemy_MeteoriteL_Challenge : BulletEnemy
 		else
 		{
 			m_exclaimMark.SetActive(false);
-			if (hasPlayWarningSfx)
+			if (wasAboveScreen)
 			{
 				AudioPlayer.getInstance().playSFX(AudioPlayer.getInstance().SFX_METEORITE_WARNING, false);
 			}
