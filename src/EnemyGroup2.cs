@@ -24,8 +24,8 @@ public class EnemyGroup2 : EnemyGroup
     public override Enemy2 onSpawn ()
     {
 		EnemyGroup2 ret = PoolManager.Pools["Enemy"].Spawn(transform, transform.position, Quaternion.identity).GetComponent<EnemyGroup2>();
-		// ChildrenCount is set before the children spawn; the Owner link set below presumably lets
-		// each child decrement it.
+		// ChildrenCount is set before the children spawn; through the Owner link set below each
+		// child decrements it when it despawns.
 		ret.ChildrenCount = ENEMIES.Count;
 		ret.Children.Clear();
 		for (int i = 0; i < ENEMIES.Count; i++)
