@@ -116,8 +116,7 @@ public class Enemy : AIEntity
     }
     public virtual void onDestroy()
     {
-        int currentKills = GameDataCenter.getInstance().Kills;
-        GameDataCenter.getInstance().Kills = ++currentKills;
+        GameDataCenter.getInstance().Kills++;
     }
 
     public virtual void doDestroy()
@@ -446,7 +445,7 @@ public class Enemy : AIEntity
         int dmNumDropped = Random.Range(MIN_DIAMONDS_SPAWNED, MAX_DIAMONDS_SPAWNED);
         for (int i = 0; i < dmNumDropped; i++)
         {
-            BonusEntity_Score bc = onSpawnCoinOrGem();
+            onSpawnCoinOrGem();
         }
 
         GameDataCenter gdc = GameDataCenter.getInstance();
