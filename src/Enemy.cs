@@ -449,7 +449,7 @@ public class Enemy : AIEntity
         }
 
         GameDataCenter gdc = GameDataCenter.getInstance();
-        int lower = 1;
+        int roll = 1;
 
         // Each power-up has its own kill counter; when it reaches the randomly chosen threshold
         // the counter resets and a fresh threshold is drawn, and only then is the drop chance
@@ -458,8 +458,8 @@ public class Enemy : AIEntity
         {
             GameDataCenter.getInstance().RushSpawnCounter = 0;
             GameDataCenter.getInstance().RushNextSpawnCount = Random.Range(10, 40);
-            lower = Random.Range(1, 100);
-            if (lower < (int)GameDataCenter.D["cons_d_r"])
+            roll = Random.Range(1, 100);
+            if (roll < (int)GameDataCenter.D["cons_d_r"])
             {
                 instance = spawn("BonusEntity", SceneEngine_Play.getInstance().POWERUP_RUSH, transform.position);
                 instance.position = transform.position;
@@ -472,8 +472,8 @@ public class Enemy : AIEntity
         {
             GameDataCenter.getInstance().MagnetSpawnCounter = 0;
             GameDataCenter.getInstance().MagnetNextSpawnCount = Random.Range(20, 50);
-            lower = Random.Range(1, 100);
-            if (lower < (int)GameDataCenter.D["cons_d_r"])
+            roll = Random.Range(1, 100);
+            if (roll < (int)GameDataCenter.D["cons_d_r"])
             {
                 instance = spawn("BonusEntity", SceneEngine_Play.getInstance().POWERUP_MAGNET, transform.position);
                 instance.position = transform.position;
@@ -486,8 +486,8 @@ public class Enemy : AIEntity
         {
             GameDataCenter.getInstance().PowerStarSpawnCounter = 0;
             GameDataCenter.getInstance().PowerStarNextSpawnCount = Random.Range(30, 60);
-            lower = Random.Range(1, 100);
-            if (lower < (int)GameDataCenter.D["cons_d_r"])
+            roll = Random.Range(1, 100);
+            if (roll < (int)GameDataCenter.D["cons_d_r"])
             {
                 instance = spawn("BonusEntity", SceneEngine_Play.getInstance().POWERUP_POWER_STAR, transform.position);
                 instance.position = transform.position;
@@ -500,8 +500,8 @@ public class Enemy : AIEntity
         {
             GameDataCenter.getInstance().DoubleCoinsSpawnCounter = 0;
             GameDataCenter.getInstance().DoubleCoinsNextSpawnCount = Random.Range(10, 40);
-            lower = Random.Range(1, 100);
-            if (lower < (int)GameDataCenter.D["cons_d_r"])
+            roll = Random.Range(1, 100);
+            if (roll < (int)GameDataCenter.D["cons_d_r"])
             {
                 instance = spawn("BonusEntity", SceneEngine_Play.getInstance().POWERUP_DOUBLE_COINS, transform.position);
                 instance.position = transform.position;
@@ -514,8 +514,8 @@ public class Enemy : AIEntity
         {
             GameDataCenter.getInstance().DoubleScoreSpawnCounter = 0;
             GameDataCenter.getInstance().DoubleScoreNextSpawnCount = Random.Range(20, 50);
-            lower = Random.Range(1, 100);
-            if (lower < (int)GameDataCenter.D["cons_d_r"])
+            roll = Random.Range(1, 100);
+            if (roll < (int)GameDataCenter.D["cons_d_r"])
             {
                 instance = spawn("BonusEntity", SceneEngine_Play.getInstance().POWERUP_DOUBLE_SCORE, transform.position);
                 instance.position = transform.position;
@@ -528,8 +528,8 @@ public class Enemy : AIEntity
         {
             GameDataCenter.getInstance().LightningSpawnCounter = 0;
             GameDataCenter.getInstance().LightningNextSpawnCount = Random.Range(30, 60);
-            lower = Random.Range(1, 100);
-            if (lower < (int)GameDataCenter.D["cons_d_r"])
+            roll = Random.Range(1, 100);
+            if (roll < (int)GameDataCenter.D["cons_d_r"])
             {
                 instance = spawn("BonusEntity", SceneEngine_Play.getInstance().POWERUP_LIGHTNING, transform.position);
                 instance.position = transform.position;
@@ -542,8 +542,8 @@ public class Enemy : AIEntity
         {
             GameDataCenter.getInstance().FireballSpawnCounter = 0;
             GameDataCenter.getInstance().FireballNextSpawnCount = Random.Range(30, 60);
-            lower = Random.Range(1, 100);
-            if (lower < (int)GameDataCenter.D["cons_d_r"])
+            roll = Random.Range(1, 100);
+            if (roll < (int)GameDataCenter.D["cons_d_r"])
             {
                 instance = spawn("BonusEntity", SceneEngine_Play.getInstance().POWERUP_FIREBALL, transform.position);
                 instance.position = transform.position;
