@@ -100,8 +100,6 @@ public class Enemy_SingleAttack : Enemy
 	{
 		base.onUpdate ();
 		
-		Vector3 nextPos = Vector3.zero;
-		
 		// whether to do hovering at the end
 		bool needHovering = false;
 		
