@@ -316,9 +316,17 @@ public class PlayTests
 				critical = All<Enemy>().FirstOrDefault(e => !(e is EnemyGroup) && e.transform.position == (Vector3)p);
 				if (critical != null) before = critical.getCurHP();
 			}));
+			// the player is dragged under the lowest enemy above it, so its bullets keep meeting enemies
+			Transform player = Play.getCurrentPlayer();
+			g.Run("mouse down 0 0");
+			System.Action aim = () => {
+				Enemy target = All<Enemy>().Where(e => !(e is EnemyGroup) && e.transform.position.y > player.position.y)
+					.OrderBy(e => e.transform.position.y).FirstOrDefault();
+				if (target != null) g.Run(System.FormattableString.Invariant($"mouse move {target.transform.position.x} 0"));
+			};
 			// a plain hit takes one bullet's damage
-			Assert.True(Until(g, 600, () => All<Enemy>().Any(e => !(e is EnemyGroup) && e.getCurHP() == e.MAX_HP - 10f)));
-			Assert.True(Until(g, 900, () => critical != null));
+			Assert.True(Until(g, 600, () => { aim(); return All<Enemy>().Any(e => !(e is EnemyGroup) && e.getCurHP() == e.MAX_HP - 10f); }));
+			Assert.True(Until(g, 900, () => { aim(); return critical != null; }));
 			if (critical is Enemy_AirshipB)
 				Assert.Equal(before - 20f, critical.getCurHP());	// the boss takes double damage
 			else
