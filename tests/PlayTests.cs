@@ -467,17 +467,24 @@ public class PlayTests
 			Play.getCurrentPlayer().GetComponent<Player>().giveInvincibleTime(1000f);
 			var seen = new HashSet<Object>();
 			var last = new HashSet<Object>();
-			int shown = 0;	// appearances of enemy bullets, player bullets and explosions
+			var shown = new List<Object>();	// each appearance of an enemy or a player bullet
+			var age = new Dictionary<(Explode, Vector3), int>();	// frames each explosion has stayed where it went off
+			int oldest = 0;
 			Until(g, 1200, () => {
 				var now = new HashSet<Object>(All<BulletEnemy>().Where(b => !(b is Enemy_MeteoriteL_Challenge)).Cast<Object>()
-					.Concat(All<BulletPlayer>()).Concat(All<Explode>()));
-				shown += now.Count(x => !last.Contains(x));
+					.Concat(All<BulletPlayer>()));
+				shown.AddRange(now.Where(x => !last.Contains(x)));
 				seen.UnionWith(now);
 				last = now;
+				age = All<Explode>().Select(x => (x, x.transform.position)).ToDictionary(k => k, k => age.GetValueOrDefault(k) + 1);
+				oldest = Mathf.Max(oldest, age.Values.DefaultIfEmpty().Max());
 				return false;
 			});
-			Assert.True(All<Explode>().Length < 3);	// explosions end and go back
-			Assert.True(shown > seen.Count * 3 / 2, shown + " shown from " + seen.Count);
+			Assert.True(oldest <= 15, "an explosion stayed " + oldest + " frames");	// explosions end with their animation (8 frames at 16 fps) and go back
+			foreach (System.Type kind in new[] { typeof(BulletPlayer), typeof(BulletEnemy) }) {	// each kind of bullet is fired again after it goes back
+				int n = shown.Count(kind.IsInstanceOfType), m = seen.Count(kind.IsInstanceOfType);
+				Assert.True(n > m, n + " " + kind.Name + " shown from " + m);
+			}
 		}
 	}
 }
